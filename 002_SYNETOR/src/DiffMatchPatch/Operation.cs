@@ -1,0 +1,3 @@
+namespace DiffMatchPatch {
+    public enum Operation { DELETE, INSERT, EQUAL }
+}

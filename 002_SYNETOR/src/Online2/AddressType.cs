@@ -1,0 +1,8 @@
+namespace SYNETOR.Online2 {
+
+    public enum AddressType {
+        Home,
+        Work,
+        Hotel
+    }
+}

@@ -1,0 +1,9 @@
+namespace SYNETOR.Online2 {
+    public enum CurrencyType {
+        US,
+        Canadian,
+        Euro,
+        MexicanPeso,
+        UKPound,
+    }
+}

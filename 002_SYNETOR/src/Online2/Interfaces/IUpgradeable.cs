@@ -1,0 +1,7 @@
+namespace SYNETOR.Online2.Interfaces
+{
+    public interface IUpgradeable
+    {
+        void Upgrade();
+    }
+}

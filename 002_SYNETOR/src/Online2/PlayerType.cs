@@ -1,0 +1,7 @@
+namespace SYNETOR.Online2 {
+
+    public enum PlayerType {
+        Human,
+        AI
+    }
+}

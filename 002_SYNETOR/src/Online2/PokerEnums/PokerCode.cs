@@ -1,0 +1,7 @@
+namespace SYNETOR.Online2.PokerEnums
+{
+    public enum PokerCode
+    {
+        AlreadySittingAtTable, NotYourTurn, InvalidBet, InvalidCard
+    }
+}

@@ -1,0 +1,9 @@
+namespace SYNETOR.Online2.PokerEnums
+{
+    public enum RoundPokerPlayerStatus
+    {
+        Betting, 
+        Folded, 
+        AllIn
+    }
+}

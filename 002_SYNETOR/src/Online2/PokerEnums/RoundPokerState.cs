@@ -1,0 +1,12 @@
+namespace SYNETOR.Online2.PokerEnums
+{
+    public enum RoundPokerState
+    {
+        Initialization, 
+        Betting, 
+        NewTurn, 
+        Concluding, 
+        ConcludingNoShow, 
+        Finalized
+    }
+}

@@ -1,0 +1,6 @@
+namespace SYNETOR.Online2 {
+
+    public enum UserAuthentificationMethod {
+        Password,
+    }
+}

@@ -1,0 +1,1 @@
+namespace Lanlavel.Base.Errors {}

@@ -1,0 +1,7 @@
+using System;
+
+namespace Lanlavel.Base
+{
+    [AttributeUsageAttribute(AttributeTargets.Class | AttributeTargets.Struct)]
+    public class ImmutableAttribute : Attribute { }
+}

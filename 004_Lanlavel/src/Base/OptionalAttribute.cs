@@ -1,0 +1,7 @@
+using System;
+
+namespace Lanlavel.Base
+{
+    [AttributeUsageAttribute(AttributeTargets.Parameter)]
+    public class OptionalAttribute : Attribute { }
+}

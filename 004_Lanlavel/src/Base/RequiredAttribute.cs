@@ -1,0 +1,10 @@
+using System;
+
+namespace Lanlavel.Base {
+  /// <summary>
+  ///   Marks a parameter as required.
+  /// </summary>
+  [AttributeUsage(AttributeTargets.Parameter)]
+  public class RequiredAttribute: Attribute {
+  }
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace Lanlavel.Base
+{
+    public class UnitTested : Attribute
+    {
+    }
+}

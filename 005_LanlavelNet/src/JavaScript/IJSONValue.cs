@@ -1,0 +1,5 @@
+namespace Lanlavel.Net.JavaScript {
+	public interface IJSONValue {
+		JSONValue ToJSON();
+	}
+}

@@ -1,0 +1,3 @@
+using System.Collections.Generic;
+
+public class MRU<T, U> : Dictionary<T, U> { }

@@ -1,0 +1,27 @@
+using Lanlavel.Base;
+using Lanlavel.Base.Interfaces;
+
+using UnityEngine;
+
+internal class UnityLogger : StandardLogger {
+	public UnityLogger()
+	{
+	}
+	public override void Log( LoggerEntryType type, ObjectID oid, string format, object[] args )
+	{
+		string text = this.Line( type, oid, format, args );
+		LoggerEntryType loggerEntryType = type;
+		if (loggerEntryType == LoggerEntryType.Error)
+		{
+			Debug.LogError(text);
+			return;
+		}
+		if (loggerEntryType != LoggerEntryType.Warning)
+		{
+			if (SYNETORGlobals.Debugging)
+			Debug.Log(text);
+			return;
+		}
+		Debug.LogWarning(text);
+	}
+}
