@@ -397,7 +397,7 @@ namespace Lanlavel.Net
 
 			if(graph is bool)
 			{
-				writer.Write(((bool)graph).ToString(CultureInfo.InvariantCulture));
+				writer.Write((bool)graph ? "true" : "false");
 			}
 			else
 			

@@ -294,7 +294,7 @@ namespace Lanlavel.Base {
       var l   = 0;
 
       hex.Append("  ");
-      for(; index < count; ++index, ++l) {
+      for(var end = index + count; index < end; ++index, ++l) {
         var    cx = (char)b[index];
         if(cx < ' ' || cx >= 127)
           cx = '.';

@@ -30,7 +30,13 @@ namespace Lanlavel.Base
             this.Length = (int) stream.Length;
         }
 
-        public override int GetHashCode() { return this.Data.GetHashCode(); }
+        public override int GetHashCode()
+        {
+            int hash = this.Length;
+            for (int i = this.Offset, end = this.Offset + this.Length; i < end; i++)
+                hash = hash * 31 + this.Data[i];
+            return hash;
+        }
 
         public override Boolean Equals(object obj)
         {

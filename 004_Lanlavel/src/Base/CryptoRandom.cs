@@ -54,7 +54,7 @@ namespace Lanlavel.Base
                 this.provider.GetBytes(data);
             num = BinaryUtils.UInt32FromBytes(data, 0);
             num &= 0x7fffffff;
-            return (int) (num % (index + 1));
+            return index == 0 ? 0 : (int) (num % index);
         }
 
         protected override double Sample()

@@ -7,7 +7,7 @@ namespace Lanlavel.Base
 {
     public abstract class StandardLogger : Interfaces.ILogger
     {
-        public abstract void Log(Interfaces.LoggerEntryType entryType, ObjectID objectID, string format, object[] args);
+        public abstract void Log(Interfaces.LoggerEntryType entryType, ObjectID objectID, string format, params object[] args);
 
         #region ILogger Members
 
@@ -371,7 +371,7 @@ namespace Lanlavel.Base
             Log(Interfaces.LoggerEntryType.Error, format + "{" + args.Length + "}", args.Concat(new object[] { new System.Diagnostics.StackTrace(true) }).ToArray());
         }
 
-        public void Log(Interfaces.LoggerEntryType type, ObjectID id, string format, object[] args)
+        public void Log(Interfaces.LoggerEntryType type, ObjectID id, string format, params object[] args)
         {
             lock (_queueLock)
             {

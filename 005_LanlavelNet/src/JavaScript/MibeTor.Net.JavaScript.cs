@@ -262,22 +262,36 @@ namespace Lanlavel.Net.JavaScript
     {
       if (s.IndexOf('\\') >= 0)
       {
-        s = s.Replace("\\b", "\b");
-        s = s.Replace("\\f", "\f");
-        s = s.Replace("\\n", "\n");
-        s = s.Replace("\\r", "\r");
-        s = s.Replace("\\t", "\t");
-        s = s.Replace("\\'", "'");
-        s = s.Replace("\\\"", "\"");
-        s = s.Replace("\\\\", "\\");
-        s = s.Replace("\\/", "/");
-
-        for (int i = s.IndexOf("\\u"); i >= 0; i = s.IndexOf("\\u", i))
+        // One pass from left to right, so an escaped backslash never starts another escape.
+        var buf = new System.Text.StringBuilder(s.Length);
+        for (int i = 0; i < s.Length; i++)
         {
-          var text = s.Substring(i, 6);
-          var number = int.Parse(s.Substring(i + 2, 4), NumberStyles.HexNumber);
-          s = s.Replace(text, char.ConvertFromUtf32(number));
+          var c = s[i];
+          if (c != '\\' || i + 1 == s.Length)
+          {
+            buf.Append(c);
+            continue;
+          }
+          c = s[++i];
+          switch (c)
+          {
+            case 'b': buf.Append('\b'); break;
+            case 'f': buf.Append('\f'); break;
+            case 'n': buf.Append('\n'); break;
+            case 'r': buf.Append('\r'); break;
+            case 't': buf.Append('\t'); break;
+            case '\'':
+            case '"':
+            case '\\':
+            case '/': buf.Append(c); break;
+            case 'u':
+              buf.Append((char)int.Parse(s.Substring(i + 1, 4), NumberStyles.HexNumber));
+              i += 4;
+              break;
+            default: buf.Append('\\').Append(c); break;
+          }
         }
+        s = buf.ToString();
       }
       return s;
     }

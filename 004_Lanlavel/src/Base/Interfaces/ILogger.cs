@@ -8,7 +8,9 @@ namespace Lanlavel.Base.Interfaces {
     Error,
     Warning,
     Info,
-    Debug
+    Debug,
+    TraceEvent,
+    DEBUG_PURPOSE
   };
 
   /// <summary>
@@ -26,7 +28,7 @@ namespace Lanlavel.Base.Interfaces {
     void Log(LoggerEntryType   entryType,
              ObjectID   objectID,
              string     format,
-             object[]   args);
+             params object[] args);
 
     /// <summary>
     ///   Log an entry at a specific level.

@@ -1,0 +1,7 @@
+namespace Lanlavel.Base.Serialization
+{
+}
+
+namespace Lanlavel.Net.Security
+{
+}
