@@ -74,9 +74,9 @@ namespace SYNETOR.Cards2 {
                     throw new InvalidCardException();
                 }
                 // Drops the deck number that Deck adds (64 per deck), so 104 becomes 40. After
-                // this, IDs above 54 throw, and 53 or 54 give Other.
+                // this, IDs above 53 throw, and 52 or 53 give Other.
                 id %= 64;
-                if (id > 54) {
+                if (id > 53) {
                     throw new InvalidCardException();
                 } else if (id > 52) {
                     return CardKind.Other;
@@ -100,9 +100,9 @@ namespace SYNETOR.Cards2 {
                 } else if (id > 53) {
                     throw new InvalidCardException();
                 } else if (id < 26) {
-                    return CardColor.Red;
-                } else {
                     return CardColor.Black;
+                } else {
+                    return CardColor.Red;
                 }
             }
         }
@@ -116,7 +116,7 @@ namespace SYNETOR.Cards2 {
                 id %= 64;
                 if (id == 52 || id == 53) {
                     return CardValue.Joker;
-                } else if (id > 54) {
+                } else if (id > 53) {
                     throw new InvalidCardException();
                 }
                 // The rank is the position within its run of 13, e.g. 40 % 13 = 1, the same offset
@@ -127,8 +127,8 @@ namespace SYNETOR.Cards2 {
 
         #region String parsing
         /// <summary>
-        /// Reads the first character as the rank and the second as the kind. "X" gives -1, "FB" and
-        /// "FW" give 52 and 53, and any other pair gives the kind base plus the rank offset, e.g.
+        /// Reads the first character as the rank and the second as the kind. "X" gives -1, "EB" and
+        /// "ER", the black and the red joker as ToString writes them, give 52 and 53, and any other pair gives the kind base plus the rank offset, e.g.
         /// "3H" = 39 + 1 = 40. Characters after the second are ignored, and a tag shorter than two
         /// characters throws IndexOutOfRangeException.
         /// </summary>
@@ -138,10 +138,10 @@ namespace SYNETOR.Cards2 {
             }
             char f = tag[0];
             char k = tag[1];
-            if (f == 'F') {
+            if (f == 'E') {
                 if (k == 'B') {
                     return 52;
-                } else if (k == 'W') {
+                } else if (k == 'R') {
                     return 53;
                 }
                 throw new InvalidCardException("Invalid card " + tag);

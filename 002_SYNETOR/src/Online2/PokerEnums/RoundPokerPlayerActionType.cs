@@ -13,6 +13,10 @@ namespace SYNETOR.Online2.PokerEnums
         /// <summary>
         /// Any input that starts a new turn (river, etc.)
         /// </summary>
-        NewTurn
+        NewTurn,
+        /// <summary>
+        /// Won a pot; shown as a sticker.
+        /// </summary>
+        WINNER
     }
 }

@@ -7,6 +7,10 @@ namespace SYNETOR.Online2.PokerEnums
         NewTurn, 
         Concluding, 
         ConcludingNoShow, 
-        Finalized
+        Finalized,
+        /// <summary>
+        /// No round state known yet.
+        /// </summary>
+        None
     }
 }
