@@ -1110,27 +1110,27 @@ public partial class ETPGGameScreen : UnityEngine.MonoBehaviour {
             if (guiDemoStickerTime >= pokerAnims.stickerTime) {
                 // Unlike the wrapping timers, this one restarts at 0 and drops any overshoot.
                 guiDemoStickerTime = 0f;
-                if (guiDemoActionType == SYNETOR.Online2.PokerEnums.RoundPokerPlayerActionType.ALLIN) {
+                if (guiDemoActionType == SYNETOR.Online2.PokerEnums.RoundPokerPlayerActionType.AllIn) {
                     guiDemoSticker = callSticker;
-                    guiDemoActionType = SYNETOR.Online2.PokerEnums.RoundPokerPlayerActionType.CALL;
-                } else if (guiDemoActionType == SYNETOR.Online2.PokerEnums.RoundPokerPlayerActionType.CALL) {
+                    guiDemoActionType = SYNETOR.Online2.PokerEnums.RoundPokerPlayerActionType.Call;
+                } else if (guiDemoActionType == SYNETOR.Online2.PokerEnums.RoundPokerPlayerActionType.Call) {
                     guiDemoSticker = checkSticker;
-                    guiDemoActionType = SYNETOR.Online2.PokerEnums.RoundPokerPlayerActionType.CHECK;
-                } else if (guiDemoActionType == SYNETOR.Online2.PokerEnums.RoundPokerPlayerActionType.CHECK) {
+                    guiDemoActionType = SYNETOR.Online2.PokerEnums.RoundPokerPlayerActionType.Check;
+                } else if (guiDemoActionType == SYNETOR.Online2.PokerEnums.RoundPokerPlayerActionType.Check) {
                     guiDemoSticker = foldSticker;
-                    guiDemoActionType = SYNETOR.Online2.PokerEnums.RoundPokerPlayerActionType.FOLD;
-                } else if (guiDemoActionType == SYNETOR.Online2.PokerEnums.RoundPokerPlayerActionType.FOLD) {
+                    guiDemoActionType = SYNETOR.Online2.PokerEnums.RoundPokerPlayerActionType.Fold;
+                } else if (guiDemoActionType == SYNETOR.Online2.PokerEnums.RoundPokerPlayerActionType.Fold) {
                     guiDemoSticker = raiseSticker;
-                    guiDemoActionType = SYNETOR.Online2.PokerEnums.RoundPokerPlayerActionType.RAISE;
-                } else if (guiDemoActionType == SYNETOR.Online2.PokerEnums.RoundPokerPlayerActionType.RAISE) {
+                    guiDemoActionType = SYNETOR.Online2.PokerEnums.RoundPokerPlayerActionType.Raise;
+                } else if (guiDemoActionType == SYNETOR.Online2.PokerEnums.RoundPokerPlayerActionType.Raise) {
                     guiDemoSticker = betSticker;
-                    guiDemoActionType = SYNETOR.Online2.PokerEnums.RoundPokerPlayerActionType.BET;
-                } else if (guiDemoActionType == SYNETOR.Online2.PokerEnums.RoundPokerPlayerActionType.BET) {
+                    guiDemoActionType = SYNETOR.Online2.PokerEnums.RoundPokerPlayerActionType.Bet;
+                } else if (guiDemoActionType == SYNETOR.Online2.PokerEnums.RoundPokerPlayerActionType.Bet) {
                     guiDemoSticker = winnerSticker;
                     guiDemoActionType = SYNETOR.Online2.PokerEnums.RoundPokerPlayerActionType.WINNER;
                 } else if (guiDemoActionType == SYNETOR.Online2.PokerEnums.RoundPokerPlayerActionType.WINNER) {
                     guiDemoSticker = allInSticker;
-                    guiDemoActionType = SYNETOR.Online2.PokerEnums.RoundPokerPlayerActionType.ALLIN;
+                    guiDemoActionType = SYNETOR.Online2.PokerEnums.RoundPokerPlayerActionType.AllIn;
                 }
             }
         }

@@ -18,8 +18,8 @@ public class GlobalInit
 	private static bool isInitialized;
 
 	private static SYNETORGlobals globals;
-	private static EvmeZoFitter evmeZoFitter;
-	private static EvmeZoTopicWindow topicWindow;
+	private static PosUiFitter evmeZoFitter;
+	private static PosUiTopicWindow topicWindow;
 
 	public static Dictionary<TimeSpan, Blind> blindConstruct;
 	public static Dictionary<InstanceID<IPlayer>, TablePlayer> playerMapConstruct;
@@ -39,17 +39,17 @@ public class GlobalInit
 		{
 			isInitialized = true;
 
-			DormeRioLayers.CreateGUILayer<AndroidBar>("Android Bar", true);
+			PosGuiLayers.CreateGUILayer<AndroidBar>("Android Bar", true);
 			Screen.sleepTimeout = SleepTimeout.NeverSleep;
 			Application.runInBackground = true;
 
-			evmeZoFitter = EvmeZoFitter.Create();
+			evmeZoFitter = PosUiFitter.Create();
 
 			Lanlavel.Base.Logger.Instances.Add(new UnityLogger());
 
-			globals = DormeRioLayers.CreateGUILayer<SYNETORGlobals>("Globals");
+			globals = PosGuiLayers.CreateGUILayer<SYNETORGlobals>("Globals");
 
-			topicWindow = EvmeZoTopicWindow.Create();
+			topicWindow = PosUiTopicWindow.Create();
 
 			// some constructs
 			blindConstruct = new Dictionary<TimeSpan, Blind>();
@@ -68,7 +68,7 @@ public class GlobalInit
 		}
     }
 
-	public static EvmeZoTopicWindow GetTopicWindow()
+	public static PosUiTopicWindow GetTopicWindow()
 	{
 		return topicWindow;
 	}

@@ -24,7 +24,7 @@ public class LoseScreenInit : MonoBehaviour
 	{
 		GlobalInit.InitGUI();
 
-		EvmeZoScreenFader.Create().FadeIn(Color.black);
+		PosUiScreenFader.Create().FadeIn(Color.black);
 
 		UpdateSpectateButton();
 	}
@@ -32,7 +32,7 @@ public class LoseScreenInit : MonoBehaviour
 	public void MainMenu()
 	{
 		Invoke("DelayedLoadMainMenu", 1);
-		EvmeZoScreenFader.Create().FadeOut(Color.black);
+		PosUiScreenFader.Create().FadeOut(Color.black);
 	}
 
 	private void DelayedLoadMainMenu()
@@ -76,7 +76,7 @@ public class LoseScreenInit : MonoBehaviour
 			SYNETORGlobals.SetUsingServer(true);
 			SYNETORGlobals.SetSpectatorModeForTournament();
 			Invoke("DelayedLoadGameScreen", 1);
-			EvmeZoScreenFader.Create().FadeOut(Color.black);
+			PosUiScreenFader.Create().FadeOut(Color.black);
 			spectateBackIn = false;
 		}
 	}

@@ -20,7 +20,7 @@ public class MainGameInit : MonoBehaviour
 	{
 		GlobalInit.InitGUI();
 
-		EvmeZoScreenFader.Create().FadeIn(Color.black);
+		PosUiScreenFader.Create().FadeIn(Color.black);
 		ETPGGameScreen.Create().Show();
 
 		if (!SYNETORGlobals.IsUsingServer())

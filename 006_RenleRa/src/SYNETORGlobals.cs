@@ -415,10 +415,10 @@ public class SYNETORGlobals : MonoBehaviour
     public static bool IsTournamentJoinable()
     {
         TournamentStatus status = GetTournamentStatus();
-        if ((status != TournamentStatus.Pending) &&
-            (status != TournamentStatus.Paused) &&
+        if ((status != TournamentStatus.Waiting) &&
+            (status != TournamentStatus.Pause) &&
             (status != TournamentStatus.Registering) &&
-            (status != TournamentStatus.Running))
+            (status != TournamentStatus.Live))
         {
             return false;
         }
@@ -526,7 +526,7 @@ public class SYNETORGlobals : MonoBehaviour
                 {
                     winLossDelegate(true, false);
                 }
-                else if (status == TournamentPlayerStatus.Loser)
+                else if (status == TournamentPlayerStatus.Lost)
                 {
                     winLossDelegate(false, true);
                 }
@@ -682,7 +682,7 @@ public class SYNETORGlobals : MonoBehaviour
                 return null;
             }
 
-            if (registrations[Player.GetInstanceID()].Status == TournamentPlayerStatus.Registering)
+            if (registrations[Player.GetInstanceID()].Status == TournamentPlayerStatus.Waiting)
             {
                 return null;
             }
@@ -992,7 +992,7 @@ public class SYNETORGlobals : MonoBehaviour
     {
 
         IDictionary<InstanceID<IPlayer>, PokerTournamentRegistration> registrations = GetTournamentRegistrations();
-        return (registrations != null && Player != null && registrations.ContainsKey(Player.GetInstanceID()) && registrations[Player.GetInstanceID()].Status == TournamentPlayerStatus.Registering);
+        return (registrations != null && Player != null && registrations.ContainsKey(Player.GetInstanceID()) && registrations[Player.GetInstanceID()].Status == TournamentPlayerStatus.Waiting);
     }
 
     public static bool IsTournamentRegistering()
@@ -1002,12 +1002,12 @@ public class SYNETORGlobals : MonoBehaviour
 
     public static bool IsTournamentWaiting()
     {
-        return GetTournamentStatus() == TournamentStatus.Running;
+        return GetTournamentStatus() == TournamentStatus.Live;
     }
 
     public static bool IsTournamentPaused()
     {
-        return GetTournamentStatus() == TournamentStatus.Paused;
+        return GetTournamentStatus() == TournamentStatus.Pause;
     }
 
     public static bool IsTournamentCancelled()
@@ -1590,7 +1590,7 @@ public class SYNETORGlobals : MonoBehaviour
 
     public static bool IsPlayerBetting()
     {
-        return GetCurrentRoundPlayers()[Player.GetInstanceID()].Status == RoundPokerPlayerStatus.InPlay;
+        return GetCurrentRoundPlayers()[Player.GetInstanceID()].Status == RoundPokerPlayerStatus.Betting;
     }
 
     public static int GetPlayerIndex()

@@ -17,7 +17,7 @@ public class SplashInit : MonoBehaviour
 	{
 		GlobalInit.InitGUI();
 
-		EvmeZoScreenFader.Create().FadeIn(Color.black);
+		PosUiScreenFader.Create().FadeIn(Color.black);
 
 		FindObjectOfType<ETPGMainMenu2>().Show();
 	}

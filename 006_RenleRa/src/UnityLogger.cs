@@ -13,15 +13,15 @@ internal class UnityLogger : StandardLogger {
 		LoggerEntryType loggerEntryType = type;
 		if (loggerEntryType == LoggerEntryType.Error)
 		{
-			Debug.LogError(text);
+			UnityEngine.Debug.LogError(text);
 			return;
 		}
 		if (loggerEntryType != LoggerEntryType.Warning)
 		{
 			if (SYNETORGlobals.Debugging)
-			Debug.Log(text);
+			UnityEngine.Debug.Log(text);
 			return;
 		}
-		Debug.LogWarning(text);
+		UnityEngine.Debug.LogWarning(text);
 	}
 }

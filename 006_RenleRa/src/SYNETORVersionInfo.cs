@@ -1,0 +1,4 @@
+public static class SYNETORVersionInfo
+{
+	public const string Version = "1.0.0";
+}
