@@ -221,7 +221,7 @@ public class ETPGMainMenu2 : MonoBehaviour
     }
     private void ClearResetFields()
     {
-		registerUsernameField.text = string.Empty;
+		resetUsernameField.text = string.Empty;
 	}
     public void ResetConfirmButton()
     {
@@ -1000,6 +1000,7 @@ public class ETPGMainMenu2 : MonoBehaviour
                     {
                         autoJoinStep = 0;
                         SYNETORGlobals.SetTournamentSpectatorMode(false);
+                        serverStatusPopup.Dismiss();
                     }
                 }
                 else
@@ -1086,12 +1087,14 @@ public class ETPGMainMenu2 : MonoBehaviour
                 organizationName = SYNETORGlobals.GetOrganizationName();
                 foreach (InstanceID<IOrganization> organization in joinableOrganizations)
                 {
+                    joinOrganizationMenuList.AddRow(organization.Alias, (count - 1));
                     if (organization.Alias == organizationName)
                     {
                         index = count - 1;
                     }
                     count++;
                 }
+                joinOrganizationMenuList.table.SortTable();
                 if (organizationName != string.Empty)
                 {
                     count = 1;

@@ -94,6 +94,7 @@ public class MenuManager : MonoBehaviour
 			
 			Vector2 newSize = lineObj.sizeDelta;
 			newSize.y = newHeight;
+			lineObj.sizeDelta = newSize;
 			
 			if(useMinHeight)
 			{

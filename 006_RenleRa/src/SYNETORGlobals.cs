@@ -1982,7 +1982,7 @@ public class SYNETORGlobals : MonoBehaviour
                 {
                     hash = Patch.Hash(json);
                 }
-                using (new Lock(hashObjectCacheLock))
+                using (new Lock(hashJasonCacheLock))
                 {
                     hashJsonCache.Set(hash, json);
                 }

@@ -30,6 +30,7 @@ public class ServerStatusPopup : MonoBehaviour {
         okText.text     = PosTranslator.GetValue("GUI_MainMenu_OK");
         dismissAction   = null;
         isConnecting    = true;
+        dismiss         = false;
         
         waitCircle.SetTransition("", true);
         // canDismiss is false here, so only the wait circle shows. isConnecting stops Update from
@@ -45,6 +46,7 @@ public class ServerStatusPopup : MonoBehaviour {
         okText.text     = PosTranslator.GetValue("GUI_MainMenu_OK");
         dismissAction   = null;
         isConnecting    = false;
+        dismiss         = false;
         
         waitCircle.SetTransition("", false);
         // When canDismiss is false the pane starts hidden, but the next Update shows it because
@@ -60,6 +62,7 @@ public class ServerStatusPopup : MonoBehaviour {
         okText.text     = customOKText;
         this.dismissAction = dismissAction;
         isConnecting    = false;
+        dismiss         = false;
         
         waitCircle.SetTransition("", false);
         popupPane.SetActive(canDismiss);

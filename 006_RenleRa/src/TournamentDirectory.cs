@@ -299,6 +299,7 @@ public class TournamentDirectory : MonoBehaviour
 		targetTournament.OrganizationName = sourceTournament.OrganizationName;
 		targetTournament.ReservationURL = sourceTournament.ReservationURL;
 		targetTournament.StartTime = sourceTournament.StartTime;
+		targetTournament.Length = sourceTournament.Length;
 		targetTournament.Status = sourceTournament.Status;
 		targetTournament.TournamentID = sourceTournament.TournamentID;
 		targetTournament.TournamentName = sourceTournament.TournamentName;

@@ -86,7 +86,7 @@ namespace SYNETOR.Actors.PokerTable
         public bool IsJoinable(bool spectator)
         {
             if (spectator)
-                return (Status == TournamentStatus.Live || Status == TournamentStatus.Pause) && CanAnyoneSpectate && ActiveTables.Count > 0;
+                return (Status == TournamentStatus.Live || Status == TournamentStatus.Pause) && CanAnyoneSpectate;
             return Status == TournamentStatus.Registering || Status == TournamentStatus.Waiting ||
                 Status == TournamentStatus.Live || Status == TournamentStatus.Pause;
         }

@@ -34,13 +34,19 @@ namespace UnityEngine
         /// </summary>
         public static readonly List<KeyValuePair<Rect, string>> Drawn = new List<KeyValuePair<Rect, string>>();
 
-        public static bool QuitRequested { get; internal set; }
+        public static bool QuitRequested { get; set; }
 
         public static string SceneName { get; private set; }
 
         public static IEnumerable<GameObject> GameObjects { get { return Objects.ToList(); } }
 
         private static bool buildingAsset;
+
+        /// <summary>
+        /// While an asset is built, its scripts get blanks only for the engine's types: an asset
+        /// holds no references to the scripts of a scene.
+        /// </summary>
+        internal static bool BuildingAsset { get { return buildingAsset; } }
 
         /// <summary>
         /// Builds an asset, such as a prefab: its objects stay out of the scene and none of its
@@ -151,6 +157,32 @@ namespace UnityEngine
             sceneToLoad = name;
         }
 
+        private static readonly List<KeyValuePair<Object, FieldInfo>> blanks = new List<KeyValuePair<Object, FieldInfo>>();
+        private static readonly List<Object> blankValues = new List<Object>();
+
+        internal static void NoteBlank(Object owner, FieldInfo field, Object blank)
+        {
+            if (loading == null)
+                return;
+            blanks.Add(new KeyValuePair<Object, FieldInfo>(owner, field));
+            blankValues.Add(blank);
+        }
+
+        /// <summary>
+        /// Drops the blank objects of a new scene that its builder replaced by wired ones.
+        /// </summary>
+        private static void DropReplacedBlanks()
+        {
+            for (var i = 0; i < blanks.Count; i++)
+            {
+                var blank = blankValues[i];
+                if (!ReferenceEquals(blanks[i].Value.GetValue(blanks[i].Key), blank))
+                    Object.Destroy(blank is Component ? ((Component)blank).gameObject : blank);
+            }
+            blanks.Clear();
+            blankValues.Clear();
+        }
+
         private static void Load(string name)
         {
             foreach (var go in Objects.Where(g => g.transform.parent == null && !g.keep).ToList())
@@ -164,6 +196,7 @@ namespace UnityEngine
             }
             finally
             {
+                DropReplacedBlanks();
                 var woken = loading;
                 loading = null;
                 foreach (var mono in woken)

@@ -4,7 +4,8 @@
  * Instantiate, which copies a hierarchy and points references inside it at the copies. Like
  * Unity's serializer, a new component gets its lists and [Serializable] fields created; in place
  * of the scenes, which are not written, each public or [SerializeField] field of a Unity object
- * type gets a fresh blank object named after the field.
+ * type gets a fresh blank object named after the field. A blank's own fields get blanks only for
+ * the engine's types (a blank text, field or toggle), so blanks of scripts do not nest.
  */
 using System;
 using System.Collections;
@@ -116,7 +117,7 @@ namespace UnityEngine
             map[original.transform] = copy.transform;
             foreach (var c in original.components)
                 if (!(c is Transform))
-                    map[c] = copy.AttachNew(c.GetType(), false);
+                    map[c] = copy.AttachNew(c.GetType(), Blanks.None);
             foreach (Transform child in original.transform.Children)
                 CopyTree(child.gameObject, copy.transform, map);
             return copy;
@@ -165,7 +166,7 @@ namespace UnityEngine
         /// Creates what Unity's serializer would: lists, arrays and [Serializable] objects, and, with
         /// blanks, a blank object for each public or [SerializeField] field of a Unity object type.
         /// </summary>
-        internal void Prepare(GameObject owner, bool blanks)
+        internal void Prepare(GameObject owner, Blanks blanks)
         {
             foreach (var field in Fields(GetType()))
             {
@@ -180,8 +181,12 @@ namespace UnityEngine
                     field.SetValue(this, Activator.CreateInstance(type));
                 else if (typeof(Object).IsAssignableFrom(type))
                 {
-                    if (blanks)
-                        field.SetValue(this, Blank(type, field.Name, owner));
+                    if (blanks == Blanks.All || blanks == Blanks.Engine && type.Assembly == typeof(Object).Assembly)
+                    {
+                        var blank = Blank(type, field.Name, owner);
+                        field.SetValue(this, blank);
+                        Engine.NoteBlank(this, field, blank);
+                    }
                 }
                 else if (type.IsClass && type.IsSerializable && type.GetConstructor(Type.EmptyTypes) != null && type != typeof(string))
                     field.SetValue(this, Activator.CreateInstance(type));
@@ -202,7 +207,7 @@ namespace UnityEngine
                     return null;
                 var go = new GameObject(name, false);
                 go.transform.SetParent(owner.transform, false);
-                var component = type == typeof(Transform) || type == typeof(RectTransform) ? go.transform : go.AttachNew(type, false);
+                var component = type == typeof(Transform) || type == typeof(RectTransform) ? go.transform : go.AttachNew(type, Blanks.Engine);
                 Engine.Add(go);
                 return component;
             }
@@ -213,6 +218,12 @@ namespace UnityEngine
             return blank;
         }
     }
+
+    /// <summary>
+    /// Which fields of a new component get blank objects: all (a component a script or scene adds),
+    /// those of the engine's own types only (a blank, so blanks stop there), or none (a copy).
+    /// </summary>
+    internal enum Blanks { All, Engine, None }
 
     public class GameObject : Object
     {
@@ -265,12 +276,12 @@ namespace UnityEngine
 
         public Component AddComponent(Type type)
         {
-            var component = AttachNew(type, true);
+            var component = AttachNew(type, Engine.BuildingAsset ? Blanks.Engine : Blanks.All);
             Engine.Added(component);
             return component;
         }
 
-        internal Component AttachNew(Type type, bool blanks)
+        internal Component AttachNew(Type type, Blanks blanks)
         {
             var component = (Component)Activator.CreateInstance(type, true);
             component.Attach(this);

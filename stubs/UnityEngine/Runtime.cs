@@ -150,7 +150,7 @@ namespace UnityEngine
         {
             Directory.CreateDirectory(Application.persistentDataPath);
             System.IO.File.WriteAllLines(File, Values.Select(kv => kv.Key + "\t" +
-                kv.Value.Replace("\\", "\\\\").Replace("\n", "\\n").Replace("\t", "\\t")), Encoding.UTF8);
+                kv.Value.Replace("\\", "\\\\").Replace("\n", "\\n").Replace("\t", "\\t")), new UTF8Encoding(false));
         }
     }
 

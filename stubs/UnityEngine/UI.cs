@@ -99,18 +99,18 @@ namespace UnityEngine.UI
     {
         public string text = "";
         public int fontSize = 14;
-        public Font font;
+        public Font font { get; set; }
         public TextAnchor alignment;
     }
 
     public class Image : MaskableGraphic
     {
-        public Sprite sprite;
+        public Sprite sprite { get; set; }
     }
 
     public class RawImage : MaskableGraphic
     {
-        public Texture texture;
+        public Texture texture { get; set; }
     }
 
     public class Selectable : UIBehaviour

@@ -150,6 +150,32 @@ namespace SYNETOR.Tests
         }
 
         [Fact]
+        public void CopyTournamentCopiesEveryField()
+        {
+            var source = new SYNETOR.Online2.DTO.TournamentDTO { TournamentName = "A", Length = TimeSpan.FromMinutes(90), Location = "Pier" };
+            var target = new SYNETOR.Online2.DTO.TournamentDTO();
+            new GameObject("Directory").AddComponent<TournamentDirectory>().CopyTournament(source, target);
+            Assert.Equal("A", target.TournamentName);
+            Assert.Equal(TimeSpan.FromMinutes(90), target.Length);
+            Assert.Equal("Pier", target.Location);
+        }
+
+        [Fact]
+        public void MenuManagerResizesItsLine()
+        {
+            var menu = new GameObject("Menu").AddComponent<MenuManager>();
+            menu.resizeCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1));
+            menu.totalResizeTime = 1f;
+            menu.currentResizeTime = 0f;
+            menu.menuHeight = 200f;
+            menu.SetOpen(true);
+            for (var i = 0; i < 15; i++)
+                Engine.Frame(1f / 30f);
+            Assert.Equal(100f, menu.lineObj.sizeDelta.y, 0);
+            Assert.Equal(100f, menu.panelObj.preferredHeight, 0);
+        }
+
+        [Fact]
         public void MRUCacheForgetsTheLeastRecentlyUsed()
         {
             var cache = new MRUCache<string, int>(2);
