@@ -693,6 +693,9 @@ public partial class ETPGGameScreen : UnityEngine.MonoBehaviour {
         }
         System.Collections.Generic.List<System.Collections.Generic.List<int>> stacks =
             GetChipStacks(totalBetChips);
+        if (stacks.Count == 0) {
+            return 0f;
+        }
         int stackHeight = stacks[0].Count;
         if (stacks.Count == 2) {
             stackHeight = UnityEngine.Mathf.Max(stackHeight, stacks[1].Count);
@@ -803,7 +806,7 @@ public partial class ETPGGameScreen : UnityEngine.MonoBehaviour {
             } else if (stackCounts.Count == 4) {
                 // All four were built, if two columns are overloaded, we have a problem
                 if (stackCounts[0] + stackCounts[1] <= maxStackHeight
-                        && stackCounts[1] + stackCounts[2] <= maxStackHeight) {
+                        && stackCounts[2] + stackCounts[3] <= maxStackHeight) {
                     break;
                 }
             }
@@ -891,8 +894,9 @@ public partial class ETPGGameScreen : UnityEngine.MonoBehaviour {
         }
 
         // Check the cache first
-        if (chipAmountDict.ContainsKey(amount)) {
-            return chipAmountDict[amount];
+        string cacheKey = amount + "/" + charLimit;
+        if (chipAmountDict.ContainsKey(cacheKey)) {
+            return chipAmountDict[cacheKey];
         }
 
         string workingAmount = amount.ToString();
@@ -935,7 +939,7 @@ public partial class ETPGGameScreen : UnityEngine.MonoBehaviour {
         }
 
         // Save the result to the cache and return it
-        chipAmountDict.Add(amount, workingAmount);
+        chipAmountDict.Add(cacheKey, workingAmount);
         return workingAmount;
     }
     /// <summary>
@@ -1033,7 +1037,6 @@ public partial class ETPGGameScreen : UnityEngine.MonoBehaviour {
         }
 
         if (isYourTurn) {
-            timerChipGlowTime += UnityEngine.Time.deltaTime;
             timerChipGlowTime += UnityEngine.Time.deltaTime;
             // Subtracting one period wraps the glow time back into [0, timerChipTime) and carries
             // any leftover time into the next cycle.

@@ -189,7 +189,7 @@ public partial class ETPGGameScreen : MonoBehaviour
 	private Dictionary<InstanceID<IPlayer>, DateTime> playerActionTimeMap = new Dictionary<InstanceID<IPlayer>, DateTime>();
 	private List<DrawStacksObject> chipStacksToDraw = new List<DrawStacksObject>();
 	private MRU<int, List<List<int>>> chipStackDict = new MRU<int, List<List<int>>>();
-	private MRU<int, string> chipAmountDict = new MRU<int, string>();
+	private MRU<string, string> chipAmountDict = new MRU<string, string>();
 	private GUIContent textContent = new GUIContent(string.Empty);
 	private GUIStyle textStyle = new GUIStyle();
 	private System.Random rando = new System.Random();

@@ -1129,6 +1129,7 @@ public class ETPGMenuBar : MonoBehaviour
                             currentY + (volumeRect.height - sliderHeight) / 2.0f,
                             sliderWidth,
                             sliderHeight), PosPrefsManager.GetAudioMaster(), 0.001f, 1.0f));
+        (FindObjectOfType(typeof(ETPGSounds)) as ETPGSounds).UpdateVolumes();
 
         currentY += volumeRect.height + padding;
 
@@ -1190,6 +1191,7 @@ public class ETPGMenuBar : MonoBehaviour
             // fallout
             overlayOpen = false;
             overlayType = OverlayType.NONE;
+            return;
         }
 
         ETPGGameScreen gameScreen = ETPGGameScreen.Create();

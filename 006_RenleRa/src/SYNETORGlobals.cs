@@ -619,7 +619,7 @@ public class SYNETORGlobals : MonoBehaviour
             SYNETORMessageQueue.AddToOutbox(new SYNETORMessage(new UnsubscribePushRequest(Table.GetInstanceID().ID, typeof(ITable)), self.UnsubscribeDelegate));
             if (PokerTable != null)
             {
-                SYNETORMessageQueue.AddToOutbox(new SYNETORMessage(new UnsubscribePushRequest(PokerTable.GetInstanceID().ID, typeof(ITable)), self.UnsubscribeDelegate));
+                SYNETORMessageQueue.AddToOutbox(new SYNETORMessage(new UnsubscribePushRequest(PokerTable.GetInstanceID().ID, typeof(IPokerTable)), self.UnsubscribeDelegate));
                 PokerTable = null;
             }
             if (CurrentRound != null)
@@ -745,11 +745,11 @@ public class SYNETORGlobals : MonoBehaviour
             if (roundID != null)
                 if (CurrentRound.GetInstanceID().ID.Equals(roundID.ID))
                     return;
+        }
 
-            if (LastRound != null)
-            {
-                SYNETORMessageQueue.AddToOutbox(new SYNETORMessage(new UnsubscribePushRequest(LastRound.GetInstanceID().ID, typeof(IRoundTexasHoldem)), self.UnsubscribeDelegate));
-            }
+        if (LastRound != null)
+        {
+            SYNETORMessageQueue.AddToOutbox(new SYNETORMessage(new UnsubscribePushRequest(LastRound.GetInstanceID().ID, typeof(IRoundTexasHoldem)), self.UnsubscribeDelegate));
         }
 
         LastRound = CurrentRound;
@@ -2164,7 +2164,7 @@ public class SYNETORGlobals : MonoBehaviour
 
                 if (Tournament == null)
                 {
-                    IDictionary<InstanceID<IPlayer>, RoundTexasHoldemPlayer> players = GetCurrentRoundPlayers();
+                    IDictionary<InstanceID<IPlayer>, RoundTexasHoldemPlayer> players = LastRound.GetCached(r => r.Players);
                     foreach (InstanceID<IPlayer> playerID in players.Keys)
                     {
                         if (playerID != Player.GetInstanceID()

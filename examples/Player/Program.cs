@@ -11,11 +11,13 @@
  *   slide <name> <value>                     move a slider
  *   pick <name> <text|index>                 pick a dropdown entry by its text, else its index
  *   row <name>                               pick a row of a list
- *   click <x> <y>                            click at a point of the IMGUI screen
+ *   click <x> <y> | click <text>             click at a point of the IMGUI screen, or on the text
+ *                                            or picture it shows there, such as "Fold" or "(PlusOff)"
  *   key <name>                               press a key, such as escape or return
  *   wait <n> | wait <seconds>s               let frames run
  *   show [name]                              print what the screen shows now (only the objects of
- *                                            that name and what they hold)
+ *                                            that name and what they hold, or with "gui" only what
+ *                                            the IMGUI layers drew)
  *   quit
  */
 using System;
@@ -89,10 +91,7 @@ namespace Examples.Player
                     case "slide": Find<Slider>(First(rest)).value = float.Parse(Second(rest), CultureInfo.InvariantCulture); break;
                     case "pick": Pick(rest); break;
                     case "row": Row(rest); break;
-                    case "click":
-                        var xy = rest.Split(' ');
-                        Engine.Click(new Vector2(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture)));
-                        break;
+                    case "click": Click(rest); break;
                     case "key": Engine.Key((KeyCode)Enum.Parse(typeof(KeyCode), rest, true)); break;
                     case "wait":
                         return rest.EndsWith("s")
@@ -164,6 +163,25 @@ namespace Examples.Player
             var method = component.GetType().GetMethods().First(m => m.Name == methodName && m.GetParameters().Length == (argument.Length > 0 ? 1 : 0));
             var parameters = method.GetParameters();
             method.Invoke(component, parameters.Length == 0 ? null : new[] { Convert.ChangeType(argument, parameters[0].ParameterType, CultureInfo.InvariantCulture) });
+        }
+
+        /// <summary>
+        /// Clicks at the point, or in the middle of the topmost drawing of that text.
+        /// </summary>
+        private static void Click(string rest)
+        {
+            var xy = rest.Split(' ');
+            float x, y;
+            if (xy.Length == 2 && float.TryParse(xy[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x)
+                && float.TryParse(xy[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y))
+            {
+                Engine.Click(new Vector2(x, y));
+                return;
+            }
+            var drawn = Engine.Drawn.LastOrDefault(d => d.Value.Replace("\n", " / ") == rest);
+            if (drawn.Value == null)
+                throw new InvalidOperationException("nothing shows " + rest);
+            Engine.Click(drawn.Key.center);
         }
 
         private static void Type(string rest)

@@ -23,7 +23,7 @@ namespace Examples.Player
             foreach (var root in Engine.GameObjects.Where(g => g.activeInHierarchy && (name.Length == 0 ? g.transform.parent == null : g.name == name)))
                 foreach (var line in Lines(root, 0, out leaf))
                     Console.WriteLine(line);
-            foreach (var drawn in name.Length == 0 ? Engine.Drawn : Enumerable.Empty<KeyValuePair<Rect, string>>())
+            foreach (var drawn in name.Length == 0 || name == "gui" ? Engine.Drawn : Enumerable.Empty<KeyValuePair<Rect, string>>())
                 Console.WriteLine("[gui] " + drawn.Key + " " + drawn.Value.Replace("\n", " / "));
         }
 
@@ -77,6 +77,12 @@ namespace Examples.Player
             var dropdown = go.GetComponent<Dropdown>();
             if (dropdown != null)
                 parts.Add("{" + string.Join("|", dropdown.options.Select((o, i) => i == dropdown.value ? "*" + o.text : o.text)) + "}");
+            // A card of the board is face up when it has turned back to no rotation.
+            if (go.GetComponent<CardFrontInit>() != null)
+            {
+                var turn = go.transform.localRotation.eulerAngles.z;
+                parts.Add(turn < 1f ? "(face up)" : Math.Abs(turn - 180f) < 1f ? "(face down)" : "(turning)");
+            }
             var image = go.GetComponent<Image>();
             if (image != null && image.enabled && image.sprite != null)
                 parts.Add("(" + image.sprite.name + ")");

@@ -173,7 +173,7 @@ namespace SYNETOR.Actors.PokerTable
                     hole[p][card] = deck.Pick(p, Players[p].Index);
                 }
             PokerState = RoundPokerState.Betting;
-            Advance(Next(small), now);
+            Advance(Next(Next(small)), now);
         }
 
         private string NameOf(InstanceID<IPlayer> player)

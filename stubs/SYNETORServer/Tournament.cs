@@ -207,7 +207,8 @@ namespace SYNETOR.Actors.PokerTable
 
         private void UpdateBlinds(DateTime now)
         {
-            TournamentTime = now > StartTime ? now - StartTime : TimeSpan.Zero;
+            // Whole seconds, so that the tournament changes, and is pushed, once a second and not each tick.
+            TournamentTime = now > StartTime ? TimeSpan.FromSeconds(Math.Floor((now - StartTime).TotalSeconds)) : TimeSpan.Zero;
             var levels = Blinds.Keys.OrderBy(k => k).ToList();
             LastBlindRaise = levels.LastOrDefault(k => k <= TournamentTime);
             NextBlindRaise = levels.FirstOrDefault(k => k > TournamentTime);

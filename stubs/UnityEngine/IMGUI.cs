@@ -212,10 +212,24 @@ namespace UnityEngine
         public static void Label(Rect rect, GUIContent content, GUIStyle style) { Record(rect, content.text); }
         public static void Box(Rect rect, string text) { Record(rect, text); }
 
-        public static void DrawTexture(Rect rect, Texture texture) { }
-        public static void DrawTexture(Rect rect, Texture texture, ScaleMode mode) { }
-        public static void DrawTexture(Rect rect, Texture texture, ScaleMode mode, bool alphaBlend) { }
-        public static void DrawTextureWithTexCoords(Rect rect, Texture texture, Rect texCoords) { }
+        /// <summary>
+        /// A picture is recorded by the name of its texture, such as a button's or a card's; made
+        /// textures have none. A part of a texture also names the part.
+        /// </summary>
+        private static void Picture(Rect rect, Texture texture, string part = "")
+        {
+            if (texture != null && !string.IsNullOrEmpty(texture.name) && texture.name != "white")
+                Record(rect, "(" + texture.name + part + ")");
+        }
+
+        public static void DrawTexture(Rect rect, Texture texture) { Picture(rect, texture); }
+        public static void DrawTexture(Rect rect, Texture texture, ScaleMode mode) { Picture(rect, texture); }
+        public static void DrawTexture(Rect rect, Texture texture, ScaleMode mode, bool alphaBlend) { Picture(rect, texture); }
+
+        public static void DrawTextureWithTexCoords(Rect rect, Texture texture, Rect texCoords)
+        {
+            Picture(rect, texture, string.Format(CultureInfo.InvariantCulture, " {0:0.###},{1:0.###}", texCoords.x, texCoords.y));
+        }
 
         public static bool Button(Rect rect, string text) { return Button(rect, text, skin.button); }
 
@@ -277,6 +291,8 @@ namespace UnityEngine
 
         public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect)
         {
+            scrollPosition = new Vector2(Mathf.Clamp(scrollPosition.x, 0f, Math.Max(0f, viewRect.width - position.width)),
+                Mathf.Clamp(scrollPosition.y, 0f, Math.Max(0f, viewRect.height - position.height)));
             var offset = Offset + new Vector2(position.x - scrollPosition.x, position.y - scrollPosition.y);
             offsets.Push(offset);
             if (Event.current != null)

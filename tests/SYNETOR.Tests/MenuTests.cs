@@ -16,10 +16,11 @@ namespace SYNETOR.Tests
     /// </summary>
     public abstract class ClientTests : ScriptTests, IDisposable
     {
-        protected readonly Server Server = new Server(0, LanlavelNetTests.Data("menu-world.json"));
+        protected Server Server;
 
-        protected ClientTests()
+        protected ClientTests(string world = "menu-world.json")
         {
+            Server = new Server(0, LanlavelNetTests.Data(world));
             Resources.Assets["ServerOverride"] = new TextAsset(Encoding.UTF8.GetBytes("localhost:" + Server.Port));
             typeof(SYNETORGlobals).GetField("ServerURL", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, string.Empty);
             SYNETORGlobals.Logout();
@@ -336,6 +337,12 @@ namespace SYNETOR.Tests
             Do("press ETPGMainMenu2.ShowGraphicsDemo\nwait 2s");
             Assert.Equal("MainGame", Engine.SceneName);
             Assert.False(SYNETORGlobals.IsUsingServer());
+            Assert.Contains("TestUser10", Do("show gui"));
+            for (var i = 0; i < 150 && !Do("show Table").Contains("Card3 (face up)"); i++)
+                Frames(1);
+            var board = Do("show Table");
+            Assert.Contains("Card3 (face up)", board);
+            Assert.Contains("Card4 (face down)", board);
         }
     }
 }
