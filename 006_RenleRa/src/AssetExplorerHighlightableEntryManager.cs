@@ -18,14 +18,15 @@ public class AssetExplorerHighlightableEntryManager : GUI2TableRowManager
 	public Color highlightedTextColor;
 
 	protected Color defaultBGColor;
-	protected Color defaultTextColor;
+	protected Color[] defaultTextColors = new Color[0];
 
 	public virtual void SetDefaultColors ()
 	{
 		defaultBGColor = highlightBG.color;
+		defaultTextColors = new Color[textFields.Count];
 		for (int i = 0; i < textFields.Count; i++)
 		{
-			defaultTextColor = textFields[i].textField.color;
+			defaultTextColors[i] = textFields[i].textField.color;
 		}
 	}
 
@@ -62,7 +63,7 @@ public class AssetExplorerHighlightableEntryManager : GUI2TableRowManager
 
 			for (int i = 0; i < textFields.Count; i++)
 			{
-				textFields[i].textField.color = defaultTextColor;
+				textFields[i].textField.color = i < defaultTextColors.Length ? defaultTextColors[i] : default(Color);
 			}
 		}
 	}

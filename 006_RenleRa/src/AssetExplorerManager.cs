@@ -113,7 +113,10 @@ public class AssetExplorerManager : MonoBehaviour
 				currentRow.thumbnailImage.texture = categoryContents[i].GetComponent<DatabaseTextureEntryManager>().textureImage;
 				// The fitter keeps the thumbnail's proportions, e.g. a 512 x 256 texture gives
 				// 2.0.
-				currentRow.thumbnailRatio.aspectRatio = (float)currentRow.thumbnailImage.texture.width / (float)currentRow.thumbnailImage.texture.height;
+				if (currentRow.thumbnailImage.texture != null)
+				{
+					currentRow.thumbnailRatio.aspectRatio = (float)currentRow.thumbnailImage.texture.width / (float)currentRow.thumbnailImage.texture.height;
+				}
 
 				currentRow.databaseEntry = categoryContents[i].GetComponent<DatabaseTextureEntryManager>();
 				currentRow.explorer = this;
@@ -286,15 +289,19 @@ public class AssetExplorerManager : MonoBehaviour
 
 	public void DisplayCurrentAssetDetails ()
 	{
-		infoPanelImage.texture = currentThumbnail.databaseEntry.textureImage;
-		infoPanelImageRatio.aspectRatio = (float)currentThumbnail.databaseEntry.textureImage.width / (float)currentThumbnail.databaseEntry.textureImage.height;
+		Texture2D texture = currentThumbnail.databaseEntry.textureImage;
+		infoPanelImage.texture = texture;
+		if (texture != null)
+		{
+			infoPanelImageRatio.aspectRatio = (float)texture.width / (float)texture.height;
+		}
 		// Opaque white shows the texture untinted.
 		infoPanelImage.color = new Color (1f, 1f, 1f, 1f);
 
 		// The details read as id, size and an optional flag on separate lines, e.g. Bricks, 512 x
 		// 512, Tileable.
 		string currentID = currentThumbnail.databaseEntry.id;
-		string currentSize = currentThumbnail.databaseEntry.textureImage.width + " x " + currentThumbnail.databaseEntry.textureImage.height;
+		string currentSize = texture == null ? "?" : texture.width + " x " + texture.height;
 		string currentDetails = currentID + "\n" + currentSize;
 
 		if (currentThumbnail.databaseEntry.isTileable == true)

@@ -14,7 +14,10 @@ public class ColorButton : Button
 		if (IsPressed())
 		{
 			if(elapsedTime==0)
+			{
 				onClick.Invoke();
+				elapsedTime=waitTime;
+			}
 			else
 				elapsedTime=Mathf.Max(elapsedTime-Time.deltaTime,0);
 		}

@@ -90,6 +90,9 @@ public class GUI2DropdownDateManager : MonoBehaviour {
 	}
 	
 	public void SetDayRange() {
+		if(dayDropdown == null) {
+			return;
+		}
 		if(month > 0) {
 			int						selectedYear			= DateTime.Now.Year;
 			if(year > 0) {
@@ -114,6 +117,8 @@ public class GUI2DropdownDateManager : MonoBehaviour {
 	public void UpdateDate() {
 		if(year > 0 && month > 0 && day > 0) {
 			date = new DateTime(year, month, day, hour, minute, second);
+		} else if(dayDropdown == null) {
+			date = new DateTime(1, 1, 1, hour, minute, second);
 		}
 	}
 	

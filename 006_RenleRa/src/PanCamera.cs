@@ -177,7 +177,7 @@ public class PanCamera : MonoBehaviour
 		return new Vector2(width, height);
 	}
 	
-	public void OnGUI()
+	public void LateUpdate()
 	{
 		if(useGate)
 		{

@@ -210,6 +210,7 @@ public class BugReportAction : MonoBehaviour
         {
             isOpen = false;
             PosBugReporter.isSendingBugReport = false;
+            Destroy(gameObject);
         }
 
         GUILayout.FlexibleSpace();

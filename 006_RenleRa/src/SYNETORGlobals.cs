@@ -2549,7 +2549,6 @@ public class SYNETORGlobals : MonoBehaviour
         }
         Texture2D t = new Texture2D(4, 4);
         t.wrapMode = TextureWrapMode.Clamp;
-        imageMap.Add(imageDTO.CheckSum, t);
         return t;
     }
 

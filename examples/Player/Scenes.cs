@@ -29,6 +29,7 @@ namespace Examples.Player
                 case "MainGame": MainGame(); break;
                 case "WinScreen": Add<WinScreenInit>("WinScreen", null); break;
                 case "LoseScreen": Add<LoseScreenInit>("LoseScreen", null).spectateButton.AddComponent<Text>().text = "Spectate"; break;
+                case "AssetExplorer": AssetExplorer(); break;
                 default: throw new ArgumentException("No scene " + name);
             }
         }
@@ -125,6 +126,24 @@ namespace Examples.Player
                     row.textFields.Add(Cell(row.transform, cell));
                 return row.gameObject;
             });
+            Resources.Assets["DynamicLoad/AssetExplorerTreeEntry"] = Engine.Asset(() =>
+            {
+                var row = new GameObject("AssetExplorerTreeEntry").AddComponent<AssetExplorerTreeEntryManager>();
+                row.textFields.Add(Cell(row.transform, "name"));
+                row.subTable = Add<GUI2TableManager>("subTable", row.transform);
+                row.subTable.rowPrefabName = "AssetExplorerTreeEntry";
+                row.subTable.rowParent = row.subTable.transform;
+                row.transitionManager = row.subTable.gameObject.AddComponent<GUI2TransitionManager>();
+                row.transition.target = row.gameObject;
+                return row.gameObject;
+            });
+            foreach (var thumbnail in new[] { "AssetExplorerThumbnail", "AssetExplorerListEntry" })
+                Resources.Assets["DynamicLoad/" + thumbnail] = Engine.Asset(() =>
+                {
+                    var row = new GameObject(thumbnail).AddComponent<AssetExplorerThumbnailManager>();
+                    row.textFields.Add(Cell(row.transform, "name"));
+                    return row.gameObject;
+                });
             Resources.Assets["DynamicLoad/OrganizationListEntry"] = Engine.Asset(() =>
             {
                 var row = new GameObject("OrganizationListEntry").AddComponent<OrganizationListEntryManager>();
@@ -134,9 +153,17 @@ namespace Examples.Player
             });
         }
 
+        private static VariableColorGroup theme;
+
+        private static VariableColor Theme(string id)
+        {
+            return theme.colorList.First(c => c.id == id);
+        }
+
         private static void Splash()
         {
             var canvas = new GameObject("Canvas").transform;
+            theme = Colors(Add<VariableColorGroup>("Theme", canvas), "Normal", "Highlighted", "Selection", "Selected", "Unselected");
             var menus = Add<TournamentMenuManager>("TournamentMenuManager", canvas);
             menus.monthList.AddRange(Months);
             var right = Group(menus, "RightMenus");
@@ -185,6 +212,8 @@ namespace Examples.Player
             main.joinOrganizationButtonText.defaultKey = "GUI_MainMenu_SelectOrganization";
             main.joinTournamentButtonText.defaultKey = "GUI_MainMenu_SelectTournament";
             main.joinTableButtonText.defaultKey = "GUI_MainMenu_SelectTable";
+            var organizationLine = Add<Text>("joinOrganizationLine", main.joinTournamentPanel.transform).gameObject.AddComponent<GUI2LineSetter>();
+            organizationLine.key = main.joinOrganizationButtonText.defaultKey;
             Menu(left, "JoinTournamentPanel", main.joinTournamentPanel);
             main.settingsPanel = Settings(canvas, menus, left);
 
@@ -244,6 +273,28 @@ namespace Examples.Player
                 if (field.Name.EndsWith("Line") || field.Name == "vibrationRow")
                     Label(go, field.Name);
             }
+            // The avatar's colour buttons repeat while held.
+            foreach (var channel in new[] { "Red", "Green", "Blue" })
+                foreach (var step in new[] { "Minus", "Plus" })
+                {
+                    var handler = typeof(ETPGSettingsMenu).GetMethod(channel + step + "Button");
+                    var button = Add<ColorButton>(channel.ToLower() + step + "Button", settings.allTabs[0].transform);
+                    Label(button.gameObject, step == "Plus" ? "+" : "-");
+                    button.onClick.AddListener(() => handler.Invoke(settings, null));
+                }
+            // The tab titles take the theme's colour of the selected tab or of the others.
+            var tabs = Add<GUI2ButtonHighlightManager>("TabHighlight", settings.transform);
+            tabs.useTextColor = true;
+            tabs.selectedTextColor = Theme("Selected");
+            tabs.unselectedTextColor = Theme("Unselected");
+            foreach (var title in settings.allTabTexts)
+            {
+                var tabButton = title.gameObject.AddComponent<GUI2ButtonHighlightPropertiesManager>();
+                tabButton.useGlobalSettings = true;
+                tabButton.highlightManager = tabs;
+                tabButton.textObj = title;
+                tabs.buttonList.Add(tabButton);
+            }
             settings.masterSlider.onValueChanged.AddListener(v => settings.EditMasterVolume());
             settings.musicSlider.onValueChanged.AddListener(v => settings.EditMusicVolume());
             settings.sfxSlider.onValueChanged.AddListener(v => settings.EditSFXVolume());
@@ -294,11 +345,22 @@ namespace Examples.Player
                 calendar.timeStartToggle, calendar.timeStartField, calendar.timeEndToggle, calendar.timeEndField, calendar.reservedToggle);
             calendar.searchPanelObj.isVisible = false;
             calendar.searchPanelObj.gameObject.SetActive(false);
+            foreach (var field in new[] { calendar.organizationSearchField, calendar.tournamentSearchField })
+            {
+                var colours = field.gameObject.AddComponent<GUI2InputFieldPropertiesManager>();
+                colours.inputFieldObj = field;
+                colours.normalColor = Theme("Normal");
+                colours.highlightedColor = Theme("Highlighted");
+                colours.selectionColor = Theme("Selection");
+            }
             foreach (var picker in new[] { calendar.dateStartField, calendar.dateEndField })
             {
                 picker.hourDropdown = picker.minuteDropdown = picker.secondDropdown = null;
                 picker.isMonthName = true;
                 picker.monthDropdown.AddOptions(new[] { "" }.Concat(Months).ToList());
+                var monthNames = picker.monthDropdown.gameObject.AddComponent<GUI2DropdownTextSetter>();
+                monthNames.dropdownUI = picker.monthDropdown;
+                monthNames.keys = new[] { "" }.Concat(Months.Select(m => "GUI_MainMenu_" + m)).ToList();
                 picker.monthDropdown.onValueChanged.AddListener(v => picker.UpdateMonth());
                 picker.dayDropdown.onValueChanged.AddListener(v => picker.UpdateDay());
                 picker.yearDropdown.onValueChanged.AddListener(v => picker.UpdateYear());
@@ -308,6 +370,20 @@ namespace Examples.Player
                 picker.monthDropdown = picker.dayDropdown = picker.yearDropdown = picker.secondDropdown = null;
                 picker.hourDropdown.onValueChanged.AddListener(v => picker.UpdateHour());
                 picker.minuteDropdown.onValueChanged.AddListener(v => picker.UpdateMinute());
+                // The keys work the hour and the minute; Tab goes from one to the other.
+                var hour = picker.hourDropdown.gameObject.AddComponent<TabberDropdown>();
+                var minute = picker.minuteDropdown.gameObject.AddComponent<TabberDropdown>();
+                hour.nextSelectable = hour.previousSelectable = picker.minuteDropdown;
+                minute.nextSelectable = minute.previousSelectable = picker.hourDropdown;
+                hour.dropdownObj = picker.hourDropdown;
+                minute.dropdownObj = picker.minuteDropdown;
+            }
+            foreach (var dropdown in calendar.searchPanelObj.GetComponentsInChildren<Dropdown>(true))
+            {
+                var colours = dropdown.gameObject.AddComponent<GUI2DropdownPropertiesManager>();
+                colours.dropdownObj = dropdown;
+                colours.normalColor = Theme("Normal");
+                colours.highlightedColor = Theme("Highlighted");
             }
             calendar.menuManager = Menu(group, "Calendar", calendar.gameObject);
             return calendar;
@@ -362,6 +438,40 @@ namespace Examples.Player
             return info;
         }
 
+        /// <summary>
+        /// The texture picker, open on the CustomSkins listings of Resources; what it answers is
+        /// printed.
+        /// </summary>
+        private static void AssetExplorer()
+        {
+            var canvas = new GameObject("Canvas").transform;
+            var root = Add<DatabaseCategoryManager>("CustomSkins", canvas);
+            root.rootCategory = true;
+            var explorer = Add<AssetExplorerManager>("AssetExplorer", canvas);
+            explorer.treeRootDirectory = root;
+            explorer.currentAsset = null;
+            explorer.currentThumbnail = null;
+            explorer.currentDirectory = null;
+            explorer.templateFolder = Engine.Asset(() => new GameObject("Folder").AddComponent<DatabaseCategoryManager>().gameObject).GetComponent<DatabaseCategoryManager>();
+            explorer.templateFile = Engine.Asset(() => new GameObject("File").AddComponent<DatabaseTextureEntryManager>().gameObject).GetComponent<DatabaseTextureEntryManager>();
+            Under(explorer.windowPanel, explorer.treePanel, explorer.directoryPanel, explorer.infoPanel, explorer.searchField, explorer.selectButton, explorer.cancelButton);
+            Under(explorer.treePanel, explorer.treeTable);
+            Under(explorer.directoryPanel, explorer.directoryTable, explorer.directoryGridParent, explorer.directoryListParent);
+            Under(explorer.infoPanel, explorer.infoPanelImage, explorer.infoPanelDetails);
+            explorer.treeTable.rowPrefabName = "AssetExplorerTreeEntry";
+            explorer.treeTable.rowParent = explorer.treeTable.transform;
+            explorer.treeTable.gameObject.AddComponent<GUI2TransitionManager>();
+            explorer.directoryGridPrefabName = "AssetExplorerThumbnail";
+            explorer.directoryListPrefabName = "AssetExplorerListEntry";
+            explorer.directoryGridParent.gameObject.AddComponent<GridLayoutGroup>();
+            explorer.directoryPanel.sizeDelta = new Vector2(600, 400);
+            explorer.highlightedBGColor = new Color(0.2f, 0.4f, 0.8f);
+            explorer.highlightedTextColor = Color.white;
+            explorer.windowPanel.gameObject.SetActive(false);
+            explorer.Show(entry => Console.WriteLine(entry == null ? "Nothing picked" : "Picked " + entry.textureImagePath),
+                () => Console.WriteLine("Cancelled"));
+        }
+
         private static void MainGame()
         {
             var table = new GameObject("Table").transform;
@@ -382,7 +492,7 @@ namespace Examples.Player
             var pan = camera.gameObject.AddComponent<PanCamera>();
             pan.cam = camera;
             pan.target = table.gameObject;
-            Add<FPSDisplayerUI>("FPS", null).gameObject.AddComponent<Text>();
+            Add<FPSDisplayerUI>("FPS", null).gameObject.AddComponent<Text>().gameObject.AddComponent<BetterOutline>();
             Add<MainGameInit>("MainGameInit", null);
         }
     }

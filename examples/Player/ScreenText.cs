@@ -83,6 +83,12 @@ namespace Examples.Player
                 var turn = go.transform.localRotation.eulerAngles.z;
                 parts.Add(turn < 1f ? "(face up)" : Math.Abs(turn - 180f) < 1f ? "(face down)" : "(turning)");
             }
+            var picture = go.GetComponent<RawImage>();
+            if (picture != null && picture.texture != null)
+                parts.Add("(" + picture.texture.name + ")");
+            var sound = go.GetComponent<AudioSource>();
+            if (sound != null && sound.LastPlayed != null)
+                parts.Add("(played " + sound.LastPlayed + ")");
             var image = go.GetComponent<Image>();
             if (image != null && image.enabled && image.sprite != null)
                 parts.Add("(" + image.sprite.name + ")");

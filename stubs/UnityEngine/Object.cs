@@ -147,6 +147,15 @@ namespace UnityEngine
                     copy.SetValue(Remap(array.GetValue(i), map), i);
                 return copy;
             }
+            // An object of a [Serializable] class is copied, as Unity's serializer does.
+            var type = value == null ? null : value.GetType();
+            if (type != null && type.IsClass && type.IsSerializable && !(value is string) && !(value is Delegate) && type.GetConstructor(Type.EmptyTypes) != null)
+            {
+                var copy = Activator.CreateInstance(type);
+                foreach (var field in Fields(type).Where(Serialized))
+                    field.SetValue(copy, Remap(field.GetValue(value), map));
+                return copy;
+            }
             return value;
         }
 
@@ -157,7 +166,7 @@ namespace UnityEngine
 
         internal static IEnumerable<FieldInfo> Fields(Type type)
         {
-            for (; type != typeof(MonoBehaviour) && type != typeof(Behaviour) && type != typeof(Component) && type != typeof(Object); type = type.BaseType)
+            for (; type != null && type != typeof(object) && type != typeof(MonoBehaviour) && type != typeof(Behaviour) && type != typeof(Component) && type != typeof(Object); type = type.BaseType)
                 foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     yield return field;
         }

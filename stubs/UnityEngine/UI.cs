@@ -230,10 +230,6 @@ namespace UnityEngine.UI
         public DropdownEvent onValueChanged = new DropdownEvent();
         private int current;
 
-        /// <summary>
-        /// Whether the list of options is open.
-        /// </summary>
-        public bool IsShown { get; private set; }
 
         public int value
         {
@@ -269,9 +265,21 @@ namespace UnityEngine.UI
                 captionText.text = current < options.Count ? options[current].text : "";
         }
 
-        public void Show() { IsShown = true; }
+        /// <summary>
+        /// Opens the list of options, as Unity does, as a child object named "Dropdown List".
+        /// </summary>
+        public void Show()
+        {
+            if (transform.Find("Dropdown List") == null)
+                new GameObject("Dropdown List").transform.SetParent(transform, false);
+        }
 
-        public void Hide() { IsShown = false; }
+        public void Hide()
+        {
+            var list = transform.Find("Dropdown List");
+            if (list != null)
+                Destroy(list.gameObject);
+        }
     }
 
     public class AspectRatioFitter : UIBehaviour

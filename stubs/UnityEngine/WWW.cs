@@ -58,7 +58,8 @@ namespace UnityEngine
         {
             get
             {
-                var t = new Texture2D(2, 2);
+                // Named after the file it came from, so that what shows it can tell it apart.
+                var t = new Texture2D(2, 2) { name = Path.GetFileNameWithoutExtension(new Uri(url).AbsolutePath) };
                 if (bytes != null)
                     t.LoadImage(bytes);
                 return t;

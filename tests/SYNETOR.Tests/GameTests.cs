@@ -26,34 +26,6 @@ namespace SYNETOR.Tests
         {
         }
 
-        private static void Join(string tournament, bool spectator = false)
-        {
-            Start();
-            LogIn();
-            Do("press ETPGMainMenu2.JoinTournamentButton\nwait 3\n" + (spectator ? "press ETPGMainMenu2.SpectatorYesButton\nwait 3\n" : "") +
-                "press ETPGMainMenu2.ShowOrganizations\nwait 3\nrow Button_TestClub\nwait 1s\npress ETPGMainMenu2.ShowTournaments\nwait 3\n" +
-                "row Button_" + tournament.Replace(" ", "") + "\nwait 1s\n" +
-                (spectator ? "press ETPGMainMenu2.ShowTables\nwait 3\nrow Button_Table1\nwait 1s\n" : "") +
-                "press ETPGMainMenu2.JoinTournamentJoinButton\nwait 2s");
-        }
-
-        private static bool Shows(string text)
-        {
-            return Engine.Drawn.Any(d => d.Value.Contains(text));
-        }
-
-        private static bool WaitUntil(Func<bool> condition, int seconds = 10)
-        {
-            for (var i = 0; i < seconds * 30 && !condition(); i++)
-                Frames(1);
-            return condition();
-        }
-
-        private static bool WaitFor(string text, int seconds = 10)
-        {
-            return WaitUntil(() => Shows(text), seconds);
-        }
-
         /// <summary>
         /// The label of the call button, such as "Call / 50".
         /// </summary>
@@ -158,7 +130,8 @@ namespace SYNETOR.Tests
             Assert.True(WaitFor("All in"));
             Func<bool> faceUp = () => Engine.Drawn.Any(d => d.Value.StartsWith("(CardFront") && d.Key.y == 620f);
             Assert.False(faceUp());
-            Do("click (CardBack)\nwait 10");
+            Engine.Click(new Vector2(990f, 664f));
+            Frames(10);
             Assert.True(faceUp());
             Do("click " + Engine.Drawn.Last(d => d.Value.StartsWith("(CardFront")).Value + "\nwait 10");
             Assert.False(faceUp());

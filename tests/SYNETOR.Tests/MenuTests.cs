@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Threading;
@@ -75,7 +76,35 @@ namespace SYNETOR.Tests
             return printed + Do("wait 10");
         }
 
-        public void Dispose()
+        protected static void Join(string tournament, bool spectator = false)
+        {
+            Start();
+            LogIn();
+            Do("press ETPGMainMenu2.JoinTournamentButton\nwait 3\n" + (spectator ? "press ETPGMainMenu2.SpectatorYesButton\nwait 3\n" : "") +
+                "press ETPGMainMenu2.ShowOrganizations\nwait 3\nrow Button_TestClub\nwait 1s\npress ETPGMainMenu2.ShowTournaments\nwait 3\n" +
+                "row Button_" + tournament.Replace(" ", "") + "\nwait 1s\n" +
+                (spectator ? "press ETPGMainMenu2.ShowTables\nwait 3\nrow Button_Table1\nwait 1s\n" : "") +
+                "press ETPGMainMenu2.JoinTournamentJoinButton\nwait 2s");
+        }
+
+        protected static bool Shows(string text)
+        {
+            return Engine.Drawn.Any(d => d.Value.Contains(text));
+        }
+
+        protected static bool WaitUntil(Func<bool> condition, int seconds = 10)
+        {
+            for (var i = 0; i < seconds * 30 && !condition(); i++)
+                Frames(1);
+            return condition();
+        }
+
+        protected static bool WaitFor(string text, int seconds = 10)
+        {
+            return WaitUntil(() => Shows(text), seconds);
+        }
+
+        public virtual void Dispose()
         {
             SYNETORGlobals.Logout();
             Frames(2);
