@@ -105,9 +105,7 @@ public class GUI2DropdownDateManager : MonoBehaviour {
 				SetDropdownRange( 1, daysInMonth, 1, 2, dayDropdown, isDefaultEmpty);
 			}
 			
-			if(previouslySelectedDay > daysInMonth) {
-				dayDropdown.value = daysInMonth;
-			}
+			dayDropdown.value = Mathf.Min(previouslySelectedDay, daysInMonth);
 		} else {
 			dayDropdown.value = 0;
 		}

@@ -68,6 +68,8 @@ namespace Examples.Player
                     Thread.Sleep(left);
             }
             Console.Out.Flush();
+            // Quitting ends the process, as Unity's does, whatever threads the scripts left running.
+            Environment.Exit(0);
             return 0;
         }
 

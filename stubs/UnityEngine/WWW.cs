@@ -93,7 +93,7 @@ namespace UnityEngine
             finished = true;
         }
 
-        public static string EscapeURL(string s) { return Uri.EscapeDataString(s).Replace("%20", "+"); }
+        public static string EscapeURL(string s) { return WebUtility.UrlEncode(s); }
 
         public static string UnEscapeURL(string s) { return Uri.UnescapeDataString(s.Replace("+", " ")); }
 

@@ -234,6 +234,11 @@ namespace SYNETOR.Tests
             Do("key Tab\nwait 5");
             Assert.Equal("minuteDropdown", UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.name);
 
+            // A day picked before the year stays picked.
+            var dateStart = GameObject.Find("dateStartField").GetComponent<GUI2DropdownDateManager>();
+            Do("pick dateStartField/monthDropdown December\npick dateStartField/dayDropdown 19\npick dateStartField/yearDropdown " + DateTime.Now.Year);
+            Assert.Equal(new DateTime(DateTime.Now.Year, 12, 19), dateStart.date);
+
             // Friday Live started a minute ago: an hour after now leaves it out, unless it is late.
             var later = DateTime.Now.AddHours(1);
             Do("toggle tournamentSearchToggle on\ntype tournamentSearchField live\ntoggle timeStartToggle on\n" +

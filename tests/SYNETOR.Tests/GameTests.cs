@@ -34,6 +34,14 @@ namespace SYNETOR.Tests
             return Engine.Drawn.Last(d => d.Value.StartsWith("Call\n")).Value.Replace("\n", " / ");
         }
 
+        /// <summary>
+        /// The label of the button that checks, or else calls (a check sticker is no button).
+        /// </summary>
+        private static string CheckOrCallLabel()
+        {
+            return Engine.Drawn.Any(d => d.Value == "Check") ? "Check" : CallLabel();
+        }
+
         private static string DealerChat()
         {
             Do("click Dealer\nwait 3");
@@ -72,7 +80,7 @@ namespace SYNETOR.Tests
             Assert.True(WaitUntil(() =>
             {
                 if (Shows("All in"))
-                    Do("click " + (Shows("Check") ? "Check" : CallLabel()) + "\nwait 3");
+                    Do("click " + CheckOrCallLabel() + "\nwait 3");
                 return CardFaceUp(3);
             }, 30));
             Assert.False(CardFaceUp(4));
@@ -92,7 +100,7 @@ namespace SYNETOR.Tests
             Assert.Contains("demo raises by 150.", DealerChat());
 
             Assert.True(WaitFor("All in", 20));
-            Do("click " + (Shows("Check") ? "Check" : CallLabel()) + "\nwait 10");
+            Do("click " + CheckOrCallLabel() + "\nwait 10");
             Assert.True(Shows("Confirm, never ask"));
             Do("click Confirm, never ask\nwait 10");
             Assert.True(Shows("Confirmations are off."));

@@ -243,9 +243,10 @@ namespace SYNETOR.Tests
             Assert.Contains("organization \"Summit Card Room\"", both);
             var filtered = Do("type MyFavoriteOrganizationsList/searchField harb\nwait 3\nshow MyFavoriteOrganizationsList");
             Assert.DoesNotContain("Summit Card Room", filtered);
-            var left = Do("type MyFavoriteOrganizationsList/searchField \nrow Harbor Poker Club\npress OrganizationListManager.RemoveSelectedOrganizations\nwait 1s\nshow MyFavoriteOrganizationsList");
-            Assert.DoesNotContain("organization \"Harbor Poker Club\"", left);
-            Assert.Contains("organization \"Summit Card Room\"", left);
+            Do("type MyFavoriteOrganizationsList/searchField \nrow Harbor Poker Club\npress OrganizationListManager.RemoveSelectedOrganizations");
+            // The list follows the player's favourites as the server pushes them.
+            Assert.True(WaitUntil(() => !Do("show MyFavoriteOrganizationsList").Contains("organization \"Harbor Poker Club\"")));
+            Assert.Contains("organization \"Summit Card Room\"", Do("show MyFavoriteOrganizationsList"));
         }
 
         [Fact]

@@ -129,8 +129,6 @@ namespace SYNETOR.Tests
             Assert.Contains(action, new[] { RoundPokerPlayerActionType.Call, RoundPokerPlayerActionType.Check });
             Assert.Contains(after.ServerChat, line => line.StartsWith("Action," + action + ","));
             Assert.Equal(mine.Chips - call, after.Players[me].Chips);
-            var notMine = Assert.Throws<ErrorWrapperException>(() => Wait<bool>(done => SYNETORMessageQueue.AddToOutbox(Round(roundID).Call(r => r.Fold(), done))));
-            Assert.Contains("not your turn", notMine.Error.Details);
 
             MyTurn(table, me, ref roundID);
             Assert.True(Wait<bool>(done => SYNETORMessageQueue.AddToOutbox(Round(roundID).Call(r => r.Fold(), done))));
@@ -139,6 +137,8 @@ namespace SYNETOR.Tests
             Assert.Equal(RoundPokerState.ConcludingNoShow, ended.PokerState);
             Assert.Equal(ended.Players.Values.Sum(p => p.Bets), ended.Pots.Sum(p => p.Amount));
             Assert.DoesNotContain(me, ended.Pots[0].Winners);
+            var notMine = Assert.Throws<ErrorWrapperException>(() => Wait<bool>(done => SYNETORMessageQueue.AddToOutbox(Round(roundID).Call(r => r.Fold(), done))));
+            Assert.Contains("not your turn", notMine.Error.Details);
             state.WaitFor<IPokerTable>(table.ID, t => t.CurrentRound != roundID);
         }
 
