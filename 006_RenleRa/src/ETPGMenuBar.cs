@@ -1124,12 +1124,16 @@ public class ETPGMenuBar : MonoBehaviour
 
         GUI.DrawTexture(actualScrollBarRect, actualHorizontalScrollbar, ScaleMode.StretchToFill);
 
+        float audioMaster = PosPrefsManager.GetAudioMaster();
         PosPrefsManager.SetAudioMaster(GUI.HorizontalSlider(
                             new Rect(volumeRect.xMax + padding,
                             currentY + (volumeRect.height - sliderHeight) / 2.0f,
                             sliderWidth,
                             sliderHeight), PosPrefsManager.GetAudioMaster(), 0.001f, 1.0f));
-        (FindObjectOfType(typeof(ETPGSounds)) as ETPGSounds).UpdateVolumes();
+        if (PosPrefsManager.GetAudioMaster() != audioMaster)
+        {
+            (FindObjectOfType(typeof(ETPGSounds)) as ETPGSounds).UpdateVolumes();
+        }
 
         currentY += volumeRect.height + padding;
 

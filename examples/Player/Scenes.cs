@@ -36,10 +36,7 @@ namespace Examples.Player
 
         private static T Add<T>(string name, Transform parent, bool active = true) where T : Component
         {
-            var go = new GameObject(name);
-            go.transform.SetParent(parent, false);
-            go.SetActive(active);
-            return go.AddComponent<T>();
+            return Obj(name, parent, active).AddComponent<T>();
         }
 
         private static GameObject Obj(string name, Transform parent, bool active = true)

@@ -157,15 +157,13 @@ namespace UnityEngine
             sceneToLoad = name;
         }
 
-        private static readonly List<KeyValuePair<Object, FieldInfo>> blanks = new List<KeyValuePair<Object, FieldInfo>>();
-        private static readonly List<Object> blankValues = new List<Object>();
+        private static readonly List<(Object owner, FieldInfo field, Object blank)> blanks = new List<(Object owner, FieldInfo field, Object blank)>();
 
         internal static void NoteBlank(Object owner, FieldInfo field, Object blank)
         {
             if (loading == null)
                 return;
-            blanks.Add(new KeyValuePair<Object, FieldInfo>(owner, field));
-            blankValues.Add(blank);
+            blanks.Add((owner, field, blank));
         }
 
         /// <summary>
@@ -173,14 +171,10 @@ namespace UnityEngine
         /// </summary>
         private static void DropReplacedBlanks()
         {
-            for (var i = 0; i < blanks.Count; i++)
-            {
-                var blank = blankValues[i];
-                if (!ReferenceEquals(blanks[i].Value.GetValue(blanks[i].Key), blank))
+            foreach (var (owner, field, blank) in blanks)
+                if (!ReferenceEquals(field.GetValue(owner), blank))
                     Object.Destroy(blank is Component ? ((Component)blank).gameObject : blank);
-            }
             blanks.Clear();
-            blankValues.Clear();
         }
 
         private static void Load(string name)

@@ -230,7 +230,6 @@ namespace UnityEngine.UI
         public DropdownEvent onValueChanged = new DropdownEvent();
         private int current;
 
-
         public int value
         {
             get { return current; }

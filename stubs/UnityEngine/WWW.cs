@@ -95,7 +95,7 @@ namespace UnityEngine
 
         public static string EscapeURL(string s) { return WebUtility.UrlEncode(s); }
 
-        public static string UnEscapeURL(string s) { return Uri.UnescapeDataString(s.Replace("+", " ")); }
+        public static string UnEscapeURL(string s) { return WebUtility.UrlDecode(s); }
 
         public void Dispose() { }
     }

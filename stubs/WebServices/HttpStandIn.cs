@@ -128,14 +128,9 @@ namespace WebServices
             foreach (var pair in Encoding.UTF8.GetString(body).Split(new[] { '&' }, StringSplitOptions.RemoveEmptyEntries))
             {
                 var parts = pair.Split(new[] { '=' }, 2);
-                request.Form[Decode(parts[0])] = parts.Length > 1 ? Decode(parts[1]) : "";
+                request.Form[WebUtility.UrlDecode(parts[0])] = parts.Length > 1 ? WebUtility.UrlDecode(parts[1]) : "";
             }
             return request;
-        }
-
-        private static string Decode(string text)
-        {
-            return Uri.UnescapeDataString(text.Replace('+', ' '));
         }
 
         public void Dispose()
