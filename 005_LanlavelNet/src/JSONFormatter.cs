@@ -527,28 +527,17 @@ namespace Lanlavel.Net
 			if(graph is IDictionary)
 			{
 				writer.Write("{\".type\":\""); writer.Write(graph.GetType().AssemblyQualifiedName);
-				writer.Write("\",\"values\":[");
+				writer.Write("\"");
 				IDictionaryEnumerator enumerator = ((IDictionary)graph).GetEnumerator();
 
-				bool first = true;
 				while(enumerator.MoveNext())
 				{
-					if(!first)
-					{
-						writer.Write(",");
-					}
-					else
-					{
-						first = false;
-					}
-
-					writer.Write("[");
-					Serialize(writer, enumerator.Key);
 					writer.Write(",");
+					writer.Write(JSONString.ToJSON(Convert.ToString(enumerator.Key, CultureInfo.InvariantCulture)));
+					writer.Write(":");
 					Serialize(writer, enumerator.Value);
-					writer.Write("]");
 				}
-				writer.Write("]}");
+				writer.Write("}");
 			}
 			else
 			if(graph is Array)

@@ -187,6 +187,8 @@ namespace Examples.Player
             main.logInUsernameField.onEndEdit.AddListener(text => main.LogInUsernameEdit());
             main.logInPasswordField.onEndEdit.AddListener(text => main.LogInPasswordEdit());
             main.logInTournamentField.onEndEdit.AddListener(text => main.LogInTournamentEdit());
+            // ToggleRememberPassword flips the saved choice; the start sets the toggle to it without a click.
+            main.logInRememberToggle.onValueChanged.AddListener(on => { if (on != SYNETORGlobals.GetRememberPassword()) main.ToggleRememberPassword(); });
             Menu(left, "LoginPanel", main.logInPanel);
             Under(main.resetPanel.transform, main.resetUsernameField);
             Menu(left, "ResetPanel", main.resetPanel);

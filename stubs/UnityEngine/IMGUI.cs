@@ -179,9 +179,10 @@ namespace UnityEngine
             current = mono;
             offsets.Clear();
             controlCount = 0;
-            Event.current = new Event { type = e.type, mousePosition = e.mousePosition, button = e.button, keyCode = e.keyCode };
+            // Every OnGUI of one pass shares its event, so that one used by a script stays used for the rest.
+            Event.current = e;
             if (e.type == EventType.Layout || e.type == EventType.Repaint)
-                Event.current.mousePosition = new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y);
+                e.mousePosition = new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y);
             GUILayout.Reset();
         }
 

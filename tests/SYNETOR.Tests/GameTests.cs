@@ -143,6 +143,11 @@ namespace SYNETOR.Tests
             Assert.True(faceUp());
             Do("click " + Engine.Drawn.Last(d => d.Value.StartsWith("(CardFront")).Value + "\nwait 10");
             Assert.False(faceUp());
+            // The menu's click is used: it does not reach the cards under it.
+            Do("click Menu\nwait 10\nclick Settings\nwait 10");
+            Assert.True(Shows("Confirmations"));
+            Assert.False(faceUp());
+            Do("click OK\nwait 10");
 
             Do("click Fold\nwait 10\nclick Confirm");
             Assert.True(WaitFor("Show your cards to the table?", 20));

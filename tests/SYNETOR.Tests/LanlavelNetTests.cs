@@ -64,6 +64,8 @@ namespace SYNETOR.Tests
             public ObjectID ID;
             public int[] Values;
             public Dictionary<string, object> Bag;
+            public Dictionary<int, string> Seats;
+            public Dictionary<string, int> Stacks;
             public Node Child;
             [NonSerialized]
             public string Skipped;
@@ -83,6 +85,8 @@ namespace SYNETOR.Tests
                 ID = ObjectID.CreateNew(9),
                 Values = new[] { 4, 5 },
                 Bag = new Dictionary<string, object> { { "k", "v" }, { "on", false } },
+                Seats = new Dictionary<int, string> { { 1, "Ann" }, { 7, "Bo" } },
+                Stacks = new Dictionary<string, int> { { "Ann", 1500 }, { "Bo", 20 } },
                 Child = new Node { Name = "leaf" },
                 Skipped = "gone",
             };
@@ -102,6 +106,8 @@ namespace SYNETOR.Tests
             Assert.Equal(new[] { 4, 5 }, copy.Values);
             Assert.Equal("v", copy.Bag["k"]);
             Assert.Equal(false, copy.Bag["on"]);
+            Assert.Equal(graph.Seats, copy.Seats);
+            Assert.Equal(graph.Stacks, copy.Stacks);
             Assert.Equal("leaf", copy.Child.Name);
             Assert.False(copy.Child.Flag);
             Assert.Null(copy.Skipped);

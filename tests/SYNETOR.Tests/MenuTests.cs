@@ -300,7 +300,7 @@ namespace SYNETOR.Tests
         public void RememberedPasswordLogsInAndJoinsOnTheNextStart()
         {
             Start();
-            Do("press ETPGMainMenu2.ToggleRememberPassword");
+            Do("toggle logInRememberToggle on");
             LogIn();
             Do("press ETPGMainMenu2.SettingsButton\nwait 3\npress ETPGSettingsMenu.AutoLoginOnButton\npress ETPGSettingsMenu.ShowQATab\n" +
                 "press ETPGSettingsMenu.AutoJoinOnButton\ntype autoTournamentField Friday Live\npress ETPGSettingsMenu.Dismiss\nwait 3\n" +
