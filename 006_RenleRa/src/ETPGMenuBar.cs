@@ -1129,7 +1129,7 @@ public class ETPGMenuBar : MonoBehaviour
                             new Rect(volumeRect.xMax + padding,
                             currentY + (volumeRect.height - sliderHeight) / 2.0f,
                             sliderWidth,
-                            sliderHeight), PosPrefsManager.GetAudioMaster(), 0.001f, 1.0f));
+                            sliderHeight), audioMaster, 0.001f, 1.0f));
         if (PosPrefsManager.GetAudioMaster() != audioMaster)
         {
             (FindObjectOfType(typeof(ETPGSounds)) as ETPGSounds).UpdateVolumes();
