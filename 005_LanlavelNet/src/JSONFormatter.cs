@@ -109,7 +109,7 @@ namespace Lanlavel.Net
                             type = typeof (Lanlavel.Base.VersionID);
                             break;
                         default:
-                            type = System.Type.GetType(typestr, true);
+                            type = BindType(typestr);
                             break;
                     }
                 }
@@ -273,7 +273,7 @@ namespace Lanlavel.Net
 						info.AddValue(kv.Key, Deserialize(kv.Value));
 					}
 					
-					var ctor = type.GetConstructor(BindingFlags.NonPublic|BindingFlags.Instance|BindingFlags.CreateInstance, null, new Type[] {
+					var ctor = type.GetConstructor(BindingFlags.Public|BindingFlags.NonPublic|BindingFlags.Instance|BindingFlags.CreateInstance, null, new Type[] {
 						typeof(System.Runtime.Serialization.SerializationInfo),
 						typeof(System.Runtime.Serialization.StreamingContext)
 					}, null);
@@ -336,6 +336,19 @@ namespace Lanlavel.Net
 			}
 			throw new System.NotSupportedException();
 		}
+
+        // A named type is read only if it is one of the formatter's own value types, an enum, an array
+        // or a Dictionary<,>, or if the Binder admits it.
+        private Type BindType(string typestr)
+        {
+            Type type = System.Type.GetType(typestr, true);
+            if (type.IsPrimitive || type.IsEnum || type.IsArray || type == typeof(decimal) || type == typeof(TimeSpan) || type == typeof(DateTime)
+                || (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(Dictionary<,>)))
+                return type;
+            if (m_Binder != null && m_Binder.BindToType(type.Assembly.FullName, type.FullName) == type)
+                return type;
+            throw new System.Runtime.Serialization.SerializationException("Type not admitted by the binder: " + typestr);
+        }
 
         private static object NullConverter(string v)
         {
@@ -444,7 +457,7 @@ namespace Lanlavel.Net
 			
 			else if(graph is int)
 			{
-				writer.Write(((int)graph).ToString(CultureInfo.InvariantCulture)); 
+				writer.Write(Convert.ToInt64(graph, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture)); 
 			}
 			
 			else if(graph is ulong)
@@ -461,12 +474,12 @@ namespace Lanlavel.Net
 			
 			else if(graph is float)
 			{
-				writer.Write("{\".type\":\"System.Single\",\"value\":"); writer.Write(((float)graph).ToString(CultureInfo.InvariantCulture)); writer.Write("}"); 
+				writer.Write("{\".type\":\"System.Single\",\"value\":\""); writer.Write(((float)graph).ToString(CultureInfo.InvariantCulture)); writer.Write("\"}"); 
 			}
 			
 			else if(graph is double)
 			{
-				writer.Write("{\".type\":\"System.Double\",\"value\":"); writer.Write(((double)graph).ToString(CultureInfo.InvariantCulture)); writer.Write("}");
+				writer.Write("{\".type\":\"System.Double\",\"value\":\""); writer.Write(((double)graph).ToString(CultureInfo.InvariantCulture)); writer.Write("\"}");
 			}
 
 			else if(graph is decimal)
@@ -484,7 +497,7 @@ namespace Lanlavel.Net
 				writer.Write("\",\"description\":");
 				writer.Write(JSONString.ToJSON(graph.ToString()));
 				writer.Write(",\"value\":");
-				writer.Write(((int)graph).ToString(CultureInfo.InvariantCulture));
+				writer.Write(Convert.ToInt64(graph, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture));
 				writer.Write("}");
 			}
 #endregion

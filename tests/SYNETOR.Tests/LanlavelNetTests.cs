@@ -30,6 +30,8 @@ namespace SYNETOR.Tests
             public void String(string text) { Events.Add("s:" + text); }
             public void Number(int number) { Events.Add("i:" + number); }
             public void Number(double number) { Events.Add("d:" + number.ToString(System.Globalization.CultureInfo.InvariantCulture)); }
+            public void Boolean(bool value) { Events.Add("b:" + value); }
+            public void Null() { Events.Add("null"); }
         }
 
         [Fact]
@@ -48,8 +50,32 @@ namespace SYNETOR.Tests
             Assert.Throws<JSONException>(() => JSON.Parse("{\"a\":tru}"));
 
             var recorder = new Recorder();
-            JSON.Parse("{\"a\":[1,2.5,\"x\\\\t\"]}", recorder);
-            Assert.Equal(new[] { "{", "s:a", "[", "i:1", "d:2.5", "s:x\\t", "]", "}" }, recorder.Events);
+            JSON.Parse("{\"a\":[1,2.5,\"x\\\\t\",true,null,1e3,1700000000000]}", recorder);
+            Assert.Equal(new[] { "{", "s:a", "[", "i:1", "d:2.5", "s:x\\t", "b:True", "null", "d:1000", "d:1700000000000", "]", "}" }, recorder.Events);
+            Assert.Equal(1700000000000.0, JSON.Parse("1700000000000").ToJSONDouble());
+
+            var gaps = new JSONArray();
+            gaps.Set(2, JSON.ValueFrom("x"));
+            Assert.Equal("[null,null,\"x\"]", gaps.ToJSON());
+        }
+
+        public enum Cut : byte { Small, Large }
+
+        [Serializable]
+        public class Label : System.Runtime.Serialization.ISerializable
+        {
+            public string Text;
+            public Label() { }
+            public Label(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) { Text = info.GetString("text"); }
+            public void GetObjectData(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) { info.AddValue("text", Text); }
+        }
+
+        class TestTypesBinder : System.Runtime.Serialization.SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                return assemblyName == typeof(Node).Assembly.FullName ? typeof(Node).Assembly.GetType(typeName) : null;
+            }
         }
 
         [Serializable]
@@ -61,6 +87,8 @@ namespace SYNETOR.Tests
             public long Big;
             public DateTime When;
             public DayOfWeek Day;
+            public Cut Size;
+            public Label Tag;
             public ObjectID ID;
             public int[] Values;
             public Dictionary<string, object> Bag;
@@ -82,6 +110,8 @@ namespace SYNETOR.Tests
                 Big = long.MaxValue,
                 When = new DateTime(2024, 5, 6, 7, 8, 9, DateTimeKind.Utc),
                 Day = DayOfWeek.Friday,
+                Size = Cut.Large,
+                Tag = new Label { Text = "tagged" },
                 ID = ObjectID.CreateNew(9),
                 Values = new[] { 4, 5 },
                 Bag = new Dictionary<string, object> { { "k", "v" }, { "on", false } },
@@ -94,6 +124,9 @@ namespace SYNETOR.Tests
             var stream = new MemoryStream();
             formatter.Serialize(stream, graph);
             stream.Position = 0;
+            Assert.Throws<System.Runtime.Serialization.SerializationException>(() => formatter.Deserialize(stream));
+            stream.Position = 0;
+            formatter.Binder = new TestTypesBinder();
             var copy = (Node)formatter.Deserialize(stream);
 
             Assert.Equal(graph.Name, copy.Name);
@@ -102,6 +135,8 @@ namespace SYNETOR.Tests
             Assert.Equal(long.MaxValue, copy.Big);
             Assert.Equal(graph.When, copy.When);
             Assert.Equal(DayOfWeek.Friday, copy.Day);
+            Assert.Equal(Cut.Large, copy.Size);
+            Assert.Equal("tagged", copy.Tag.Text);
             Assert.Equal(graph.ID, copy.ID);
             Assert.Equal(new[] { 4, 5 }, copy.Values);
             Assert.Equal("v", copy.Bag["k"]);

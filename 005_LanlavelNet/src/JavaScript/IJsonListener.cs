@@ -7,5 +7,7 @@ namespace Lanlavel.Net.JavaScript {
 		void String(string text);
 		void Number(int number);
 		void Number(double number);
+		void Boolean(bool value);
+		void Null();
 	}
 }

@@ -98,7 +98,7 @@ namespace Lanlavel.Net.JavaScript
 					buf.Append (',');
 				}
 				count++;
-				buf.Append (value.ToJSON ());
+				buf.Append (value == null ? "null" : value.ToJSON ());
 			}
 			buf.Append (']');
 			return buf.ToString ();

@@ -196,8 +196,9 @@ namespace Lanlavel.Net.JavaScript
         case '9':
         case '.':
           var intText = new String(json, start, s);
-          if (intText.IndexOf('.') < 0 && intText.IndexOf('e') < 0 && intText.IndexOf('E') < 0)
-            return new JSONInt(int.Parse(intText, CultureInfo.InvariantCulture));
+          int intValue;
+          if (intText.IndexOf('.') < 0 && intText.IndexOf('e') < 0 && intText.IndexOf('E') < 0 && int.TryParse(intText, NumberStyles.Integer, CultureInfo.InvariantCulture, out intValue))
+            return new JSONInt(intValue);
           return new JSONDouble(double.Parse(intText, CultureInfo.InvariantCulture));
 
         // JSON Objects
@@ -355,10 +356,20 @@ namespace Lanlavel.Net.JavaScript
           case '8':
           case '9':
             var str = new String(json, start, s);
-            if (str.IndexOf('.') < 0)
-              listener.Number(int.Parse(str, CultureInfo.InvariantCulture));
+            int number;
+            if (str.IndexOf('.') < 0 && str.IndexOf('e') < 0 && str.IndexOf('E') < 0 && int.TryParse(str, NumberStyles.Integer, CultureInfo.InvariantCulture, out number))
+              listener.Number(number);
             else
               listener.Number(double.Parse(str, CultureInfo.InvariantCulture));
+            break;
+
+          case 't':
+          case 'f':
+            listener.Boolean(json[start] == 't');
+            break;
+
+          case 'n':
+            listener.Null();
             break;
         }
       }
