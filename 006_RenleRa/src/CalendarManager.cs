@@ -446,15 +446,21 @@ public class CalendarManager : MonoBehaviour
 			
 			//get the day Offset.
 			int dayOffsetValue = 0;
+			int monthsAway = (tYear - currentDateYear) * 12 + tMonth - currentDateMonth;
 			//check if the previous month is being displayed.
-			if ((tMonth < currentDateMonth && tYear == currentDateYear) || (tMonth > currentDateMonth && tYear < currentDateYear))
+			if (monthsAway == -1)
 			{
 				dayOffsetValue = lastMonthTotalDays * -1;
 			}
 			//check if the next month is being displayed.
-			else if ((tMonth > currentDateMonth && tYear == currentDateYear) || (tMonth < currentDateMonth && tYear > currentDateYear))
+			else if (monthsAway == 1)
 			{
 				dayOffsetValue = currentMonthLastDay;
+			}
+			//other months are not on the calendar.
+			else if (monthsAway != 0)
+			{
+				continue;
 			}
 			
 			//calculate what calendar day this would be for.

@@ -180,7 +180,7 @@ public class DatabaseCategoryManager : MonoBehaviour {
 		DatabaseEntryManager 	entry		= null;
 		foreach(Transform child in transform) {
 			if(child.GetComponent <DatabaseEntryManager>() != null) {
-				if(child.GetComponent <DatabaseEntryManager>().id.Equals(inEntry.id)) {
+				if(child != inEntry.transform && child.GetComponent <DatabaseEntryManager>().id.Equals(inEntry.id)) {
 					Destroy(child.gameObject);
 				}
 			}

@@ -109,7 +109,7 @@ public class GUI2DropdownDateManager : MonoBehaviour {
 		} else {
 			dayDropdown.value = 0;
 		}
-		day = dayDropdown.value;
+		day = isDefaultEmpty ? dayDropdown.value : dayDropdown.value + 1;
 	}
 	
 	public void UpdateDate() {

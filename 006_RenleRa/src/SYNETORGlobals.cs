@@ -525,10 +525,12 @@ public class SYNETORGlobals : MonoBehaviour
                 if (status == TournamentPlayerStatus.Won)
                 {
                     winLossDelegate(true, false);
+                    return;
                 }
                 else if (status == TournamentPlayerStatus.Lost)
                 {
                     winLossDelegate(false, true);
+                    return;
                 }
             }
         }
@@ -1201,14 +1203,24 @@ public class SYNETORGlobals : MonoBehaviour
         PlayerPrefs.SetString("AutoTournament", tournamentName);
     }
 
+    // The remembered password is kept encrypted with the user's key (a value saved in plain text
+    // before is still read).
     public static string GetPassword()
     {
-        return PlayerPrefs.GetString("Password", string.Empty);
+        string stored = PlayerPrefs.GetString("Password", string.Empty);
+        try
+        {
+            return Encoding.UTF8.GetString(System.Security.Cryptography.ProtectedData.Unprotect(Convert.FromBase64String(stored), null, System.Security.Cryptography.DataProtectionScope.CurrentUser));
+        }
+        catch (Exception)
+        {
+            return stored;
+        }
     }
 
     public static void SetPassword(string val)
     {
-        PlayerPrefs.SetString("Password", val);
+        PlayerPrefs.SetString("Password", string.IsNullOrEmpty(val) ? string.Empty : Convert.ToBase64String(System.Security.Cryptography.ProtectedData.Protect(Encoding.UTF8.GetBytes(val), null, System.Security.Cryptography.DataProtectionScope.CurrentUser)));
     }
 
     public static bool GetRememberPassword()

@@ -148,6 +148,7 @@ public class TournamentMenuManager : MonoBehaviour
 					{
 						menuGroupList[groupIndex].defaultMenuStack.RemoveAt(i);
 					}
+					menuGroupList[groupIndex].defaultMenuIndex=menuIndex;
 				}
 			}
 			
@@ -225,7 +226,7 @@ public class TournamentMenuManager : MonoBehaviour
 		//if the menu is possible...
 		if(groupIndex>=0)
 		{
-			if(menuGroupList[groupIndex].defaultMenuIndex==menuIndex)
+			if(inState || menuGroupList[groupIndex].defaultMenuIndex==menuIndex)
 			{
 				if(inState)
 				{

@@ -251,6 +251,10 @@ namespace SYNETOR.Tests
             monthOnly.monthDropdown.AddOptions(new List<string> { "01", "02" });
             monthOnly.UpdateMonth();
             Assert.Equal(1, monthOnly.month);
+            monthOnly.isDefaultEmpty = false;
+            monthOnly.dayDropdown = new GameObject("day").AddComponent<Dropdown>();
+            monthOnly.UpdateMonth();
+            Assert.Equal(1, monthOnly.day);
         }
 
         [Fact]

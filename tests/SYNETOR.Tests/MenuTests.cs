@@ -302,6 +302,7 @@ namespace SYNETOR.Tests
             Start();
             Do("toggle logInRememberToggle on");
             LogIn();
+            Assert.NotEqual("demo", PlayerPrefs.GetString("Password"));
             Do("press ETPGMainMenu2.SettingsButton\nwait 3\npress ETPGSettingsMenu.AutoLoginOnButton\npress ETPGSettingsMenu.ShowQATab\n" +
                 "press ETPGSettingsMenu.AutoJoinOnButton\ntype autoTournamentField Friday Live\npress ETPGSettingsMenu.Dismiss\nwait 3\n" +
                 "press ETPGMainMenu2.LogOutButton\nwait 3");
