@@ -74,6 +74,18 @@ namespace SYNETOR.Tests
             Assert.Throws<InvalidCardException>(() => deck.Cheat(new[] { "1Q" }));
             deck.Dispose();
             Assert.Throws<ObjectDisposedException>(() => deck.Bury());
+
+            // A fair pass can leave a card in its slot.
+            var order = "SCDH".SelectMany(k => "23456789TJQKA".Select(r => r.ToString() + k)).ToArray();
+            var stayed = 0;
+            for (var seed = 0; seed < 10; seed++)
+            {
+                deck = new Deck(new Random(seed), round, 1, Deck.Mode.Standard);
+                deck.Cheat(order);
+                deck.Shuffle(new Random(seed));
+                stayed += Enumerable.Range(0, 52).Count(i => deck.Pick(owner, 0).ID == i && i > 1);
+            }
+            Assert.NotEqual(0, stayed);
         }
 
         [Fact]
@@ -159,9 +171,11 @@ namespace SYNETOR.Tests
             Assert.True(outer.TryGetValue("b", out found));
             Assert.False(outer.TryGetValue("z", out found));
             Assert.Null(found);
-            var copy = new KeyValuePair<string, TournamentRegistration>[4];
+            var copy = new KeyValuePair<string, TournamentRegistration>[5];
+            copy[4] = new KeyValuePair<string, TournamentRegistration>("kept", null);
             outer.CopyTo(copy, 1);
-            Assert.Equal(3, copy.Skip(1).Count(p => p.Key != null));
+            Assert.Equal(3, copy.Skip(1).Take(3).Count(p => p.Key != null));
+            Assert.Equal("kept", copy[4].Key);
             Assert.True(outer.Remove("a"));
             Assert.Equal(2, inner.Count);
         }

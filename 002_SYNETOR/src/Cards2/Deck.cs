@@ -44,10 +44,10 @@ namespace SYNETOR.Cards2 {
             int len = cards.Length;
             int top = len - 1;
 
-            // Walks top from the last index down to 2 and swaps each slot with a random earlier
-            // slot in 0..top-1, which for 52 cards means 50 swaps.
-            while (top > 1) {
-                int rand = random.Next(top);
+            // Walks top from the last index down to 1 and swaps each slot with a random slot in
+            // 0..top, itself included, so every order is equally likely.
+            while (top > 0) {
+                int rand = random.Next(top + 1);
                 if (rand != top) {
                     int value = cards[rand];
                     cards[rand] = cards[top];

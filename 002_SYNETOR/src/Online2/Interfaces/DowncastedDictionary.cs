@@ -98,10 +98,9 @@ namespace SYNETOR.Online2.Interfaces {
         }
 
         public void CopyTo(KeyValuePair<TKey, TValue>[] array, int arrayIndex) {
-            // The temporary array is sized to the room left after arrayIndex: a destination of
-            // length 10 with arrayIndex 4 gives 6 slots. Each pair is then retyped into the
-            // destination, starting at arrayIndex.
-            KeyValuePair<TKey, TValueUp>[] tmp = new KeyValuePair<TKey, TValueUp>[array.Length - arrayIndex];
+            // The temporary array holds just the pairs, so slots of the destination past them keep
+            // their values. Each pair is then retyped into the destination, starting at arrayIndex.
+            KeyValuePair<TKey, TValueUp>[] tmp = new KeyValuePair<TKey, TValueUp>[dict.Count];
             dict.CopyTo(tmp, 0);
             foreach(var cur in tmp) {
                 array[arrayIndex++] = new KeyValuePair<TKey, TValue>(cur.Key, cur.Value);

@@ -1,7 +1,7 @@
 /*
  * Acts as one role built from several. It applies to an instance, or grants an access, as soon as
  * any member role does, so an empty group grants nothing. Members are kept in a list copied from
- * the constructor argument, and AddRole ignores roles already present by Equals. Equality and
+ * the constructor argument without repeats, and AddRole ignores roles already present by Equals. Equality and
  * hashing ignore order, so two groups with the same members compare equal whatever order they were
  * added in.
  */
@@ -19,7 +19,7 @@ namespace SYNETOR.Online2.Roles {
         #endregion
         #region Ctor just associates a list of roles for further call
         public GroupToken(IEnumerable<IRole> roles) {
-            this.roles = roles.ToList();
+            this.roles = roles.Distinct().ToList();
         }
         #endregion
         #region Protected/private fields & methods
