@@ -56,6 +56,18 @@ namespace SYNETOR.Tests
             stream.Position = 0;
             Assert.Equal(id, ObjectID.Read(stream));
             Assert.Equal(id, ObjectID.Read(new BinaryReader(stream)));
+
+            // A pipe hands over the bytes as they come.
+            using (var output = new System.IO.Pipes.AnonymousPipeServerStream(System.IO.Pipes.PipeDirection.Out))
+            using (var input = new System.IO.Pipes.AnonymousPipeClientStream(System.IO.Pipes.PipeDirection.In, output.ClientSafePipeHandle))
+            {
+                var bytes = id.ToByteArray();
+                output.Write(bytes, 0, 10);
+                var rest = new Thread(() => { Thread.Sleep(200); output.Write(bytes, 10, bytes.Length - 10); });
+                rest.Start();
+                Assert.Equal(id, ObjectID.Read(input));
+                rest.Join();
+            }
         }
 
         [Fact]
@@ -136,10 +148,17 @@ namespace SYNETOR.Tests
             Assert.False(container.Contains("a"));
         }
 
-        sealed class FlushableFileLogger : FileLogger
+        sealed class BrokenLogger : StandardLogger
         {
-            public FlushableFileLogger(string file) : base(file, LoggerEntryType.Warning) { }
-            public void Flush() { writer.Flush(); }
+            public int Calls;
+
+            public override void Log(LoggerEntryType entryType, ObjectID objectID, string format, params object[] args)
+            {
+                var line = string.Format(format, args);
+                if (line.Contains("broken sink"))
+                    Interlocked.Increment(ref Calls);
+                throw new IOException("cannot write " + line);
+            }
         }
 
         [Fact]
@@ -159,18 +178,39 @@ namespace SYNETOR.Tests
                 Logger.Instances.Remove(mine);
             }
 
+            // A sink that fails reports it once, as an error, and that failure is not reported again.
+            var broken = new BrokenLogger();
+            Logger.Instances.Add(broken);
+            Logger.Info("broken sink");
+            Thread.Sleep(500);
+            Logger.Instances.Remove(broken);
+            Assert.Equal(2, broken.Calls);
+
             var file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".log");
-            var fileLogger = new FlushableFileLogger(file);
+            var fileLogger = new FileLogger(file, LoggerEntryType.Warning);
             fileLogger.Warning(ObjectID.Null, "disk {0}", "low");
             fileLogger.Info(ObjectID.Null, "filtered out");
             new PipeLogger(fileLogger).Warning(ObjectID.Null, "through the pipe");
-            fileLogger.Flush();
             string text;
             using (var reader = new StreamReader(new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
                 text = reader.ReadToEnd();
             Assert.Contains("Warning: null disk low", text);
             Assert.Contains("through the pipe", text);
             Assert.DoesNotContain("filtered out", text);
+
+            var crashes = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".log");
+            Log.Logger = new System.Diagnostics.TextWriterTraceListener(crashes);
+            try
+            {
+                Log.UnhandledException(new InvalidOperationException("went wrong"));
+                using (var reader = new StreamReader(new FileStream(crashes, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+                    Assert.Contains("UNHANDLED EXCEPTION: System.InvalidOperationException: went wrong", reader.ReadToEnd());
+            }
+            finally
+            {
+                Log.Logger.Close();
+                Log.Logger = null;
+            }
         }
 
         [Fact]

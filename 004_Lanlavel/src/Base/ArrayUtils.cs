@@ -17,7 +17,7 @@ namespace Lanlavel.Base
         {
             if (remove.Length > 0)
                 foreach (T item in remove)
-                    array.Remove(item);
+                    while (array.Remove(item)) { }
             return array;
         }
 

@@ -5,7 +5,7 @@ namespace Lanlavel.Base
 {
     public class CryptoRandom : Random
     {
-        private const double UINT_FRACTION = 1.0 / 0xFFFFFFFF;
+        private const double UINT_FRACTION = 1.0 / 0x100000000;
         public static CryptoRandom instance;
 
         private RNGCryptoServiceProvider provider = new RNGCryptoServiceProvider();

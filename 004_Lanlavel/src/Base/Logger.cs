@@ -139,7 +139,7 @@ namespace Lanlavel.Base
             System.IO.FileStream fs = new System.IO.FileStream(fileName, System.IO.FileMode.OpenOrCreate,
                                                                System.IO.FileAccess.ReadWrite, System.IO.FileShare.Read);
             fs.Position = fs.Length;
-            this.writer = new System.IO.StreamWriter(fs, System.Text.Encoding.UTF8);
+            this.writer = new System.IO.StreamWriter(fs, System.Text.Encoding.UTF8) { AutoFlush = true };
         }
 
         protected void Wrap()
@@ -162,10 +162,12 @@ namespace Lanlavel.Base
                     System.IO.File.Delete(fileNameOld);
                 } catch (System.IO.IOException)
                 {
-                    // do nothing
+                    // keep writing to the current file
+                    this.Open();
                     return;
                 } catch (System.UnauthorizedAccessException)
                 {
+                    this.Open();
                     return;
                 }
             try
@@ -255,6 +257,8 @@ namespace Lanlavel.Base
             if (!System.Threading.Monitor.TryEnter(_lock, 10000))
             {
                 Logger.Error("Critical Error, Lock Timed out!  {0}", new System.Diagnostics.StackTrace(true));
+                preToken.Dispose();
+                System.GC.SuppressFinalize(this);
                 throw new Exception("Lock could not be aquired!");
             }
             preToken.Dispose();
@@ -286,6 +290,7 @@ namespace Lanlavel.Base
         public static void UnhandledException(Exception ex)
         {
             Logger.WriteLine(String.Format("{0}: UNHANDLED EXCEPTION: {1}", DateTime.UtcNow, ex));
+            Logger.Flush();
         }
 
         public static void Trace(string trace)
@@ -333,7 +338,7 @@ namespace Lanlavel.Base
 
         public Logger()
         {
-            new Thread(new ThreadStart(ProcessLogQueue)).Start();
+            new Thread(new ThreadStart(ProcessLogQueue)) { IsBackground = true }.Start();
         }
 
         public static List<Interfaces.ILogger> Instances { get; private set; }
@@ -430,7 +435,7 @@ namespace Lanlavel.Base
                     format = "{0} : {1}";
                 }
 
-                foreach (Interfaces.ILogger logger in Instances)
+                foreach (Interfaces.ILogger logger in Instances.ToArray())
                 {
                     try
                     {
@@ -439,7 +444,9 @@ namespace Lanlavel.Base
                     catch (Exception ex)
                     {
                         Console.WriteLine(ex);
-                        Error("{0}", ex);
+                        // A failure to log an error is not logged again, or it would fail again.
+                        if (type != Interfaces.LoggerEntryType.Error)
+                            Error("{0}", ex);
                     }
                 }
             }

@@ -210,6 +210,7 @@ namespace Lanlavel.Base
         {
             SHA1CryptoServiceProvider sha1 = new SHA1CryptoServiceProvider();
             byte[] hash = sha1.ComputeHash(Encoding.UTF8.GetBytes(key));
+            sha1.Dispose();
 
             UInt64 tl1 = hash[0];
             tl1 <<= 8; tl1 |= hash[1];
@@ -251,7 +252,11 @@ namespace Lanlavel.Base
         public static ObjectID Read(Stream stream)
         {
             byte[] b = new byte[BYTE_LENGTH];
-            stream.Read(b, 0, BYTE_LENGTH);
+            int read = 0, count;
+            while (read < BYTE_LENGTH && (count = stream.Read(b, read, BYTE_LENGTH - read)) > 0)
+                read += count;
+            if (read < BYTE_LENGTH)
+                throw new EndOfStreamException();
             return new ObjectID(b);
         }
 

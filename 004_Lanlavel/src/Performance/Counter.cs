@@ -272,7 +272,16 @@ namespace Lanlavel.Performance
 				, (int)(delay * 1000)
 				, (int)(delay * 1000));
 
-			counters.Add(new Key(typeof(GC), "Info"), new GcCounter());
+			rwlock.AcquireWriterLock(int.MaxValue);
+			try
+			{
+				counters.Add(new Key(typeof(GC), "Info"), new GcCounter());
+				counterI = null;
+			}
+			finally
+			{
+				rwlock.ReleaseWriterLock();
+			}
 		}
 
 		/// <summary>

@@ -42,7 +42,7 @@ namespace Lanlavel.Performance
                     sb.Append('\t');
 
                 if (o is DateTime)
-                    sb.Append(((DateTime)o).ToString("yyyy-MM-dd HH:mm:ss"));
+                    sb.Append(((DateTime)o).ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture));
 				else if (o is Double)
 					sb.Append (((double)o).ToString ("F8", CultureInfo.InvariantCulture));
 				else if (o is Single)

@@ -32,6 +32,7 @@ namespace Lanlavel.Performance
 			data [0] = Interlocked.Increment (ref tick);
 			data [1] = DateTime.UtcNow;
 			data [2] = GC.GetTotalMemory (false);
+			proc.Refresh ();
 			data [3] = proc.WorkingSet64;
 			for (int i = 0; i <= GC.MaxGeneration; i++)
 				data[4+i] = GC.CollectionCount (i);
