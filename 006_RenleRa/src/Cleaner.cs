@@ -2,15 +2,14 @@ class Cleaner : System.IDisposable
 {
     public Cleaner()
     {
-        ++count;
+        System.Threading.Interlocked.Increment(ref count);
     }
 
     public static int count = 0;
 
     ~Cleaner()
     {
-        --count;
-        if (count == 0)
+        if (System.Threading.Interlocked.Decrement(ref count) == 0)
         {
             SYNETORGlobals.ClearConnection();
         }

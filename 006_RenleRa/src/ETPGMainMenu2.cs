@@ -1322,8 +1322,8 @@ public class ETPGMainMenu2 : MonoBehaviour
         if (string.IsNullOrEmpty(tempURLWWW.error))
         {
             bool.TryParse(tempURLWWW.text, out isCurrent);
-            tempURLWWW.Dispose();
         }
+        tempURLWWW.Dispose();
         if (!isCurrent)
         {
             serverStatusPopup.Init(GetText("OldVersion"), true);

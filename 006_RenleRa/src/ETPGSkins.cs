@@ -122,6 +122,7 @@ public class ETPGSkins : MonoBehaviour
     public void SetDefaultCardBackSkin(Texture2D cardBackSkin)
     {
         defaultCardBack = cardBackSkin;
+        currentSkins.Remove("CardBack");
         UpdateCardBackTextures(defaultCardBack);
     }
 
@@ -170,6 +171,7 @@ public class ETPGSkins : MonoBehaviour
     public void SetDefaultCardFrontSkin( Texture2D cardFrontSkin )
     {
         defaultCardFront = cardFrontSkin;
+        currentSkins.Remove("CardFront");
         UpdateCardFrontTextures(defaultCardFront);
     }
 

@@ -305,8 +305,14 @@ public class BugReportAction : MonoBehaviour
                 Debug.LogError("Failed to send bug report.");
 		}
 
+		postRequest.Dispose();
 		PosBugReporter.isSendingBugReport = false;
 
 		Destroy(gameObject);
+    }
+
+    private void OnDestroy()
+    {
+        Destroy(backgroundTexture);
     }
 }

@@ -2545,6 +2545,7 @@ public class SYNETORGlobals : MonoBehaviour
                     imageMap.Add(imageDTO.CheckSum, skinTex);
                 }
             }
+            wwwTempURL.Dispose();
         }
 
         if (skinTex != null)
