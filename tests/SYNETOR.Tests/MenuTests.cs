@@ -229,6 +229,10 @@ namespace SYNETOR.Tests
                 "pick timeStartField/hourDropdown " + start.AddHours(-1).Hour.ToString("00") + "\npress CalendarManager.FindTournaments\nwait 1s\nshow SearchResults");
             Assert.Contains("\"1 tournament found\"", found);
             Assert.Contains("Friday Live", found);
+
+            // Back to the calendar, then out: the search results stay closed.
+            Do("press ETPGMainMenu2.ShowMain\nwait 1s\npress ETPGMainMenu2.FullLogOut\nwait 2s");
+            Assert.False(Engine.GameObjects.First(g => g.name == "SearchResults").activeSelf);
         }
 
         [Fact]
