@@ -474,12 +474,12 @@ namespace Lanlavel.Net
 			
 			else if(graph is float)
 			{
-				writer.Write("{\".type\":\"System.Single\",\"value\":\""); writer.Write(((float)graph).ToString(CultureInfo.InvariantCulture)); writer.Write("\"}"); 
+				writer.Write("{\".type\":\"System.Single\",\"value\":\""); writer.Write(((float)graph).ToString("R", CultureInfo.InvariantCulture)); writer.Write("\"}"); 
 			}
 			
 			else if(graph is double)
 			{
-				writer.Write("{\".type\":\"System.Double\",\"value\":\""); writer.Write(((double)graph).ToString(CultureInfo.InvariantCulture)); writer.Write("\"}");
+				writer.Write("{\".type\":\"System.Double\",\"value\":\""); writer.Write(((double)graph).ToString("R", CultureInfo.InvariantCulture)); writer.Write("\"}");
 			}
 
 			else if(graph is decimal)

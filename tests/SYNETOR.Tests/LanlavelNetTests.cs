@@ -88,6 +88,7 @@ namespace SYNETOR.Tests
             public DateTime When;
             public DayOfWeek Day;
             public Cut Size;
+            public double Ratio;
             public Label Tag;
             public ObjectID ID;
             public int[] Values;
@@ -111,6 +112,7 @@ namespace SYNETOR.Tests
                 When = new DateTime(2024, 5, 6, 7, 8, 9, DateTimeKind.Utc),
                 Day = DayOfWeek.Friday,
                 Size = Cut.Large,
+                Ratio = 0.1 + 0.2,
                 Tag = new Label { Text = "tagged" },
                 ID = ObjectID.CreateNew(9),
                 Values = new[] { 4, 5 },
@@ -136,6 +138,7 @@ namespace SYNETOR.Tests
             Assert.Equal(graph.When, copy.When);
             Assert.Equal(DayOfWeek.Friday, copy.Day);
             Assert.Equal(Cut.Large, copy.Size);
+            Assert.Equal(graph.Ratio, copy.Ratio);
             Assert.Equal("tagged", copy.Tag.Text);
             Assert.Equal(graph.ID, copy.ID);
             Assert.Equal(new[] { 4, 5 }, copy.Values);
