@@ -457,7 +457,7 @@ namespace Lanlavel.Net
 			
 			else if(graph is int)
 			{
-				writer.Write(Convert.ToInt64(graph, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture)); 
+				writer.Write(((int)graph).ToString(CultureInfo.InvariantCulture)); 
 			}
 			
 			else if(graph is ulong)

@@ -1,9 +1,9 @@
 /*
  * Acts as one role built from several. It applies to an instance, or grants an access, as soon as
  * any member role does, so an empty group grants nothing. Members are kept in a list copied from
- * the constructor argument without repeats, and AddRole ignores roles already present by Equals. Equality and
- * hashing ignore order, so two groups with the same members compare equal whatever order they were
- * added in.
+ * the constructor argument without repeats, and AddRole ignores roles already present by Equals.
+ * Equality and hashing ignore order, so two groups with the same members compare equal whatever
+ * order they were added in.
  */
 using System;
 using System.Collections;
