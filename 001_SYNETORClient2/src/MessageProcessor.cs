@@ -48,8 +48,7 @@ namespace SYNETOR.Client2
 						{
 							request = SerializationHelper.ToObject(str);
 						}
-						RPC requestRpC = request as RPC;
-						requestRpC?.Received();
+						(request as RPC)?.Received();
 					}
 					catch
 					{
