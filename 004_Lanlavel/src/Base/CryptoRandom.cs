@@ -53,7 +53,7 @@ namespace Lanlavel.Base
             lock (this.provider)
                 this.provider.GetBytes(data);
             num = BinaryUtils.UInt32FromBytes(data, 0);
-            num &= 0x7fffffff;
+            num &= int.MaxValue;
             return index == 0 ? 0 : (int) (num % index);
         }
 

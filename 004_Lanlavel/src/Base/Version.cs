@@ -9,7 +9,7 @@ namespace Lanlavel.Base {
     public const int BUILD   = 0;
 
     public static string DisplayString {
-      get{return string.Format("{0}.{1}.{2}.{3}", 0, 0, 0, 0);}
+      get{return string.Format("{0}.{1}.{2}.{3}", HIGH, FEATURE, PATCH, BUILD);}
     }
   }
 }

@@ -69,7 +69,7 @@ namespace Lanlavel.Base {
     /// </summary>
     /// <returns>Byte array of a data version id.</returns>
     public byte[] ToByteArray() {
-      var b = new byte[16];
+      var b = new byte[BYTE_LENGTH];
 
       BinaryUtils.ToBytes(l1, b, 0);
       BinaryUtils.ToBytes(l2, b, 8);
