@@ -215,7 +215,7 @@ namespace Lanlavel.Base
         static KeepAlive()
         {
             levels = new LinkedList<object>[5];
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < levels.Length; i++)
                 levels[i] = new LinkedList<object>();
             timer = new Timer(Rotate, null, 60000, 60000);
         }
@@ -310,7 +310,7 @@ namespace Lanlavel.Base
                         {
                             try
                             {
-                                var a = Console.WindowHeight.ToString();
+                                Console.WindowHeight.ToString();
                                 logger = new System.Diagnostics.ConsoleTraceListener();
                             }
                             catch

@@ -41,14 +41,12 @@ namespace Lanlavel.Performance
 		/// </summary>
 		public static double Average(IEnumerable<double> list)
 		{
-			var sum = (double)0;
+			var sum = 0.0;
 			var count = 0;
 
-			double value;
 			foreach (var d in list)
 			{
-				value = (double)d;
-				sum += value;
+				sum += d;
 				count++;
 			}
 
@@ -68,7 +66,7 @@ namespace Lanlavel.Performance
 				count++;
 			}
 
-			return (double)sum / (double)count;
+			return (double)sum / count;
 		}
 		/// <summary>
 		/// Holds the differences between neighbours, e.g. 3, 5, 9 gives 2, 4; fewer than two items
@@ -132,14 +130,12 @@ namespace Lanlavel.Performance
 		{
 			double dev = 0;
 			var avg = Average(list);
-			double cur;
 
 			min = double.MaxValue;
 			max = double.MinValue;
 			double tmp;
-			foreach (var value in list)
+			foreach (var cur in list)
 			{
-				cur = (double)value;
 				if (min > cur)
 				{
 					min = cur;
@@ -184,7 +180,7 @@ namespace Lanlavel.Performance
 					counters.Add(key, counter);
 					// Dropping the cached snapshot makes the next GetCounters rebuild it with the
 					// new counter included.
-					counterI = null;
+					counterSnapshot = null;
 					return counter;
 				}
 				finally
@@ -203,9 +199,9 @@ namespace Lanlavel.Performance
 			rwlock.AcquireReaderLock(int.MaxValue);
 			try
 			{
-				if (counterI != null)
+				if (counterSnapshot != null)
 				{
-					return counterI;
+					return counterSnapshot;
 				}
 
 				// The copy gives the timer a list that later registrations do not alter.
@@ -215,9 +211,8 @@ namespace Lanlavel.Performance
 					list.Add(counter);
 				}
 
-				var tmp = list;
-				counterI = tmp;
-				return tmp;
+				counterSnapshot = list;
+				return list;
 			}
 			finally
 			{
@@ -276,7 +271,7 @@ namespace Lanlavel.Performance
 			try
 			{
 				counters.Add(new Key(typeof(GC), "Info"), new GcCounter());
-				counterI = null;
+				counterSnapshot = null;
 			}
 			finally
 			{
@@ -335,7 +330,7 @@ namespace Lanlavel.Performance
 		private static string baseFolder = null;
 		private static DateTime start;
 
-		private static IEnumerable<Counter> counterI;
+		private static IEnumerable<Counter> counterSnapshot;
 		private static Timer timer;
 	}
 }

@@ -81,7 +81,7 @@ namespace Lanlavel.Performance
 		public virtual double Convert(long tick)
         {
 			if (Stopwatch.IsHighResolution)
-				return (double)tick / (double)Stopwatch.Frequency;
+				return (double)tick / Stopwatch.Frequency;
 			else
 				return tick * 0.0000001;
         }
