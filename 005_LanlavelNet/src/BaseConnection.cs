@@ -110,7 +110,7 @@ namespace Lanlavel.Net
         {
           if (container != null)
           {
-            ((IDisposable)container).Dispose();
+            container.Dispose();
             Interlocked.CompareExchange(ref container, null, container);
           }
         }
