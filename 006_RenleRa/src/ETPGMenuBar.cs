@@ -1434,41 +1434,41 @@ public class ETPGMenuBar : MonoBehaviour
             textStyle.fontStyle = FontStyle.Bold;
         }
 
+        float minWidth = 0.0f;
         float textWidth = 0.0f;
-        float textHeight = 0.0f;
 
         if (wordWrap)
         {
-            textHeight = wordWrapWidth;
+            textWidth = wordWrapWidth;
         }
         else
         {
-            textStyle.CalcMinMaxWidth(textContent, out textWidth, out textHeight);
+            textStyle.CalcMinMaxWidth(textContent, out minWidth, out textWidth);
         }
 
-        float textHeight2 = textStyle.CalcHeight(textContent, textHeight);
+        float textHeight = textStyle.CalcHeight(textContent, textWidth);
 
         if (xCentered)
         {
-            x -= textHeight / 2.0f;
+            x -= textWidth / 2.0f;
         }
 
         if (yCentered)
         {
-            y -= textHeight2 / 2.0f;
+            y -= textHeight / 2.0f;
         }
 
         if (textAnchor == TextAnchor.LowerRight || textAnchor == TextAnchor.MiddleRight || textAnchor == TextAnchor.UpperRight)
         {
-            x -= textHeight;
+            x -= textWidth;
         }
 
         if (textAnchor == TextAnchor.LowerLeft || textAnchor == TextAnchor.LowerCenter || textAnchor == TextAnchor.LowerRight)
         {
-            y -= textHeight2;
+            y -= textHeight;
         }
 
-        Rect labelRect = new Rect(x, y, textHeight, textHeight2);
+        Rect labelRect = new Rect(x, y, textWidth, textHeight);
 
         if (showBackground)
         {

@@ -368,7 +368,7 @@ public class PanCamera : MonoBehaviour
 		float bottom = -height / 2.0f - perspectiveOffset.y;
 		if(useGate)
 		{
-			float hiddenHeight = height / (float) fovRatio - height;
+			float hiddenHeight = height / fovRatio - height;
 			float gateOffset = (hiddenHeight / 2) * (innerGate.transform.localPosition.y / gateMaxHeight);
 			bottom += gateOffset;
 		}

@@ -153,14 +153,14 @@ public class SYNETORGlobals : MonoBehaviour
     {
         if (ServerURL == string.Empty)
         {
-            TextAsset server = (TextAsset)Resources.Load("ServerOverride", typeof(TextAsset)) as TextAsset;
+            TextAsset server = (TextAsset)Resources.Load("ServerOverride", typeof(TextAsset));
             if (server != null)
             {
                 ServerURL = server.text;
                 return ServerURL;
             }
 
-            server = (TextAsset)Resources.Load("Server", typeof(TextAsset)) as TextAsset;
+            server = (TextAsset)Resources.Load("Server", typeof(TextAsset));
             if (server != null)
             {
                 ServerURL = server.text;
@@ -255,7 +255,7 @@ public class SYNETORGlobals : MonoBehaviour
 
     public static void Login(string username, string password, Action<InstanceID<IPlayer>, IError> callback)
     {
-        SYNETORGlobals globals = FindObjectOfType<SYNETORGlobals>() as SYNETORGlobals;
+        SYNETORGlobals globals = FindObjectOfType<SYNETORGlobals>();
         if (globals == null)
         {
             GameObject go = new GameObject("Globals");
@@ -270,7 +270,7 @@ public class SYNETORGlobals : MonoBehaviour
 
     public static void CreateUser(string username, string password, PlayerContactInfoDTO contactInfo, Action<InstanceID<IPlayer>, IError> callback)
     {
-        SYNETORGlobals globals = FindObjectOfType<SYNETORGlobals>() as SYNETORGlobals;
+        SYNETORGlobals globals = FindObjectOfType<SYNETORGlobals>();
         if (globals == null)
         {
             GameObject go = new GameObject("Globals");
@@ -283,7 +283,7 @@ public class SYNETORGlobals : MonoBehaviour
 
     public static void ResetPassword(string username, Action<bool, IError> callback)
     {
-        SYNETORGlobals globals = FindObjectOfType<SYNETORGlobals>() as SYNETORGlobals;
+        SYNETORGlobals globals = FindObjectOfType<SYNETORGlobals>();
         if (globals == null)
         {
             GameObject go = new GameObject("Globals");
