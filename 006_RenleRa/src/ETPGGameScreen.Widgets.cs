@@ -470,12 +470,12 @@ public partial class ETPGGameScreen : UnityEngine.MonoBehaviour {
             // Random.Next's upper bound is exclusive, so a choice of 0 has odds of 1 in 6 for
             // fold, 1 in 12 for all-in and 1 in 3 for any other action on each call.
             if(action == ActionType.FOLD) {
-                choice = rando.Next(0, 6);
+                choice = random.Next(0, 6);
             }
             else if(action == ActionType.ALLIN) {
-                choice = rando.Next(0, 12);
+                choice = random.Next(0, 12);
             } else {
-                choice = rando.Next(0, 3);
+                choice = random.Next(0, 3);
             }
             // Checkable and non-clickable buttons are never picked. A pick opens the overlay for
             // the action as a click would, but without the bet slider reset.

@@ -192,7 +192,7 @@ public partial class ETPGGameScreen : MonoBehaviour
 	private MRU<string, string> chipAmountDict = new MRU<string, string>();
 	private GUIContent textContent = new GUIContent(string.Empty);
 	private GUIStyle textStyle = new GUIStyle();
-	private System.Random rando = new System.Random();
+	private System.Random random = new System.Random();
 
 	/// <summary>
 	/// Creates the game screen GUI layer.

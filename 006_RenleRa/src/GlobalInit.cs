@@ -18,7 +18,7 @@ public class GlobalInit
 	private static bool isInitialized;
 
 	private static SYNETORGlobals globals;
-	private static PosUiFitter evmeZoFitter;
+	private static PosUiFitter uiFitter;
 	private static PosUiTopicWindow topicWindow;
 
 	public static Dictionary<TimeSpan, Blind> blindConstruct;
@@ -43,7 +43,7 @@ public class GlobalInit
 			Screen.sleepTimeout = SleepTimeout.NeverSleep;
 			Application.runInBackground = true;
 
-			evmeZoFitter = PosUiFitter.Create();
+			uiFitter = PosUiFitter.Create();
 
 			Lanlavel.Base.Logger.Instances.Add(new UnityLogger());
 

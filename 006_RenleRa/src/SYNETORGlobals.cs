@@ -246,7 +246,7 @@ public class SYNETORGlobals : MonoBehaviour
 
     private static Queue<PushUpdate> pushUpdateQueue = new Queue<PushUpdate>();
     private static object pushUpdateQueueLock = new object();
-    private static object hashJasonCacheLock = new object();
+    private static object hashJsonCacheLock = new object();
     private static MRUCache<string, string> hashJsonCache = new MRUCache<string, string>();
     private static object hashObjectCacheLock = new object();
     private static MRUCache<string, object> hashObjectCache = new MRUCache<string, object>();
@@ -1994,7 +1994,7 @@ public class SYNETORGlobals : MonoBehaviour
                 {
                     hash = Patch.Hash(json);
                 }
-                using (new Lock(hashJasonCacheLock))
+                using (new Lock(hashJsonCacheLock))
                 {
                     hashJsonCache.Set(hash, json);
                 }
@@ -2042,7 +2042,7 @@ public class SYNETORGlobals : MonoBehaviour
                 if (result == null)
                 {
                     string json;
-                    using (new Lock(hashJasonCacheLock))
+                    using (new Lock(hashJsonCacheLock))
                     {
                         if (!hashJsonCache.TryGetValue(patch.O, out json))
                             throw new Exception("Error deserializing patch - could not find json! " + pushPatchEvent);
