@@ -80,22 +80,22 @@ namespace Lanlavel.Net.JavaScript
 
 		public JSONValue Set (string key, string value)
 		{
-			return Set (key, (JSONValue)new JSONString (value));
+			return Set (key, new JSONString (value));
 		}
 
 		public JSONValue Set (string key, bool value)
 		{
-			return Set (key, (JSONValue)new JSONBoolean (value));
+			return Set (key, new JSONBoolean (value));
 		}
 
 		public JSONValue Set (string key, int value)
 		{
-			return Set (key, (JSONValue)new JSONInt (value));
+			return Set (key, new JSONInt (value));
 		}
 
 		public JSONValue Set (string key, double value)
 		{
-			return Set (key, (JSONValue)new JSONDouble (value));
+			return Set (key, new JSONDouble (value));
 		}
 
 		public JSONValue Set (string key, JSONValue value)
