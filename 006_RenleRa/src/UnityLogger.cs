@@ -10,13 +10,12 @@ internal class UnityLogger : StandardLogger {
 	public override void Log( LoggerEntryType type, ObjectID oid, string format, object[] args )
 	{
 		string text = this.Line( type, oid, format, args );
-		LoggerEntryType loggerEntryType = type;
-		if (loggerEntryType == LoggerEntryType.Error)
+		if (type == LoggerEntryType.Error)
 		{
 			UnityEngine.Debug.LogError(text);
 			return;
 		}
-		if (loggerEntryType != LoggerEntryType.Warning)
+		if (type != LoggerEntryType.Warning)
 		{
 			if (SYNETORGlobals.Debugging)
 			UnityEngine.Debug.Log(text);
