@@ -223,10 +223,10 @@ namespace SYNETOR.Tests
                 "press CalendarManager.FindTournaments\nwait 1s\nshow SearchResults");
             Assert.Contains("\"2 tournaments found\"", found);
             Assert.Contains("Empty Hall", found);
-            var start = DateTime.Now;
+            var start = Server.World.Tournaments.First(t => t.Name == "Friday Live").StartTime.ToLocalTime();
             found = Do("press @SearchResults TournamentListManager.Display False\nwait 1s\ntoggle organizationSearchToggle off\n" +
                 "toggle tournamentSearchToggle on\ntype tournamentSearchField live\ntoggle timeStartToggle on\n" +
-                "pick timeStartField/hourDropdown " + start.AddHours(-1).Hour.ToString("00") + "\npress CalendarManager.FindTournaments\nwait 1s\nshow SearchResults");
+                "pick timeStartField/hourDropdown " + start.Hour.ToString("00") + "\npress CalendarManager.FindTournaments\nwait 1s\nshow SearchResults");
             Assert.Contains("\"1 tournament found\"", found);
             Assert.Contains("Friday Live", found);
 
